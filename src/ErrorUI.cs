@@ -1,0 +1,40 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ErrorUI : MonoBehaviour
+{
+    private Text _title;
+    private Text _content;
+    
+    private void Awake()
+    {
+        _title = transform.Find("Title").GetComponent<Text>();
+        _content = transform.Find("Content").GetComponent<Text>();
+        var _button = transform.Find("Button").GetComponent<Button>();
+        _button.onClick.AddListener(OnClick);
+    }
+
+    private void OnClick()
+    {
+        // Only the exact value 1 restarts; any other value just hides the dialog.
+        if (GameMgr.Instance.IsResart == 1)
+        {
+            GameMgr.Instance._gameStates = Utility.GameStates.Loading;
+            Destroy(GameMgr.Instance.PlayingObj);
+        }
+        transform.gameObject.SetActive(false);
+    }
+
+    public void SetValue(string title, string content, bool IsQuit = false)
+    {
+        _title.text = title;
+        _content.text = content;
+        if (IsQuit)
+        {
+            var _button1 = transform.Find("Button").GetComponent<Button>();
+            // Added on top of the Awake listener, and it is added again on each SetValue call with
+            // IsQuit set.
+            _button1.onClick.AddListener(() => { Application.Quit(); });
+        }
+    }
+}
