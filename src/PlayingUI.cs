@@ -7,7 +7,7 @@ using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Utility;
+using static Utility;
 /// <summary>
 /// 开始游戏进行
 /// </summary>
