@@ -99,6 +99,7 @@ public class FriendsShipUIExcept : MonoBehaviour, IPointerClickHandler
         // index 1.
         baiLuozhuMod_SR = friendsSaveData.friendsList[0];
         baiLuozhuMod_SSR = friendsSaveData.friendsList[1];
+        LoadTime();
         
        GameMgr.Instance.ShowInter(1f);
        

@@ -18,6 +18,7 @@ public class ItemCtrl : MonoBehaviour
     private void Awake()
     {
         InitComponent();
+        GetComponent<Button>().onClick.AddListener(() => FriendsShipUIExcept.Instance.EatItemAddExp(Price, Exp));
     }
     /// <summary>
     /// Public so it can be rerun; Awake calls it, so the child paths GiftText/GiftName,

@@ -41,7 +41,7 @@ public class LocalDataMgr : MonoBehaviour
 
     public void WriteLoaclPath(string fileName, string text)
     {
-        File.WriteAllText(LocalPath(fileName), text, Encoding.UTF8);
+        File.WriteAllText(LocalPath(fileName), text, new UTF8Encoding(false));
     }
 
     private string ReadLoaclPath(string fileName)
@@ -180,7 +180,7 @@ public class LocalDataMgr : MonoBehaviour
     public void ReadStreamingAssetsData(string path, out double unixTime, out string text)
     {
         string fullPath = Path.Combine(Application.streamingAssetsPath, path);
-        text = File.ReadAllText(fullPath, Encoding.UTF8);
+        text = File.ReadAllText(fullPath, new UTF8Encoding(false));
         unixTime = new DateTimeOffset(File.GetLastWriteTimeUtc(fullPath)).ToUnixTimeSeconds();
     }
 

@@ -356,11 +356,6 @@ public class LoginUI : MonoBehaviour
         });
 
         
-        // Friend slot 1's whetherLock is reset to 0 and saved on every ShowBtn, before the button
-        // sprite is chosen. So ChangeFriendsShipBtnGold, called right after, sees 0 rather than 2
-        // here and picks friendsBtn[0] with the gold text hidden.
-        GameMgr.Instance.friendsSaveData.friendsList[1].whetherLock = 0;
-        LocalDataMgr.Instance.SaveFriendsData(GameMgr.Instance.friendsSaveData);
         ChangeFriendsShipBtnGold();
         _opennBgAudio.GetComponent<Image>().DOFade(1f, 1.5f).OnComplete(() =>
         {

@@ -263,7 +263,7 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>();
             GameObject clone = CloneTree(src, parent, map, true);
             foreach (var pair in map.ToList())
-                if (pair.Key is Component from) CopyFields(from, (Component)pair.Value, map);
+                if (pair.Key is Component from && !(from is Transform)) CopyFields(from, (Component)pair.Value, map);
             foreach (var g in Tree(clone))
                 if (g.activeInHierarchy)
                     foreach (var c in g.components.ToList()) Activate(c);
@@ -302,7 +302,7 @@ namespace UnityEngine
                 {
                     if (f.IsInitOnly && !engine) continue;
                     if (!engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                    if (f.IsNotSerialized || typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    if (typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     if (f.FieldType == typeof(GameObject) && f.Name == "owner") continue;
                     f.SetValue(to, Remap(f.GetValue(from), map));
                 }

@@ -159,8 +159,12 @@ namespace UnityEngine
             Transform t = this;
             foreach (string part in path.Split('/'))
             {
-                t = t.children.FirstOrDefault(c => c.gameObject.name == part && !c.destroyed);
-                if (t == null) return null;
+                // NAME#N is the N-th child of that name; NAME alone the newest
+                string[] pick = part.Split('#');
+                var named = t.children.Where(c => c.gameObject.name == pick[0] && !c.destroyed).ToList();
+                int n = pick.Length > 1 && int.TryParse(pick[1], out int i) ? i : named.Count;
+                if (n < 1 || n > named.Count) return null;
+                t = named[n - 1];
             }
             return t;
         }
