@@ -13,6 +13,17 @@ using Xunit;
 
 namespace Game.Tests
 {
+    /// <summary>The server stand-in on the port that Resources/server.txt names; outside addresses reach it as the proxy.</summary>
+    public sealed class Server : IDisposable
+    {
+        public static readonly int Port = new Uri(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "server.txt")).Trim()).Port;
+        readonly Microsoft.AspNetCore.Builder.WebApplication app;
+
+        static Server() => Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + Port);
+        public Server() { app = GameServer.Start(Port); }
+        public void Dispose() => app.StopAsync().GetAwaiter().GetResult();
+    }
+
     /// <summary>A launch of the game in this process: the scripts' statics start anew, as in a new process, and the scene is built.</summary>
     public sealed class Launch
     {
@@ -56,7 +67,16 @@ namespace Game.Tests
             return Activator.CreateInstance(value.GetType());
         }
 
-        public static T Mgr<T>(Func<GameMgr, T> read) => read(GameMgr.Instance);
+        /// <summary>From the advice page's privacy yes to the main menu, its buttons ready.</summary>
+        public Launch ToMenu()
+        {
+            Wait(1);
+            if (Active("AdvicePage/_Other")) Tap("AdvicePage/_Other/bg/yes");
+            Wait(2.5f);
+            return this;
+        }
+
+        public Launch Relaunch(string scene = "Main", params string[] flags) => new Launch(scene, Save, flags);
         public GameObject Find(string path) => Player.Object("GameRoot/Canvas/" + path);
         public bool Active(string path) => Find(path)?.activeInHierarchy == true;
         public bool Tap(string path) => Player.Tap("GameRoot/Canvas/" + path);
