@@ -19,7 +19,8 @@ namespace Game.Tests
         public static readonly int Port = new Uri(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "server.txt")).Trim()).Port;
         readonly Microsoft.AspNetCore.Builder.WebApplication app;
 
-        static Server() => Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + Port);
+        [ModuleInitializer]
+        internal static void Proxy() => Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + Port);
         public Server() { app = GameServer.Start(Port); }
         public void Dispose() => app.StopAsync().GetAwaiter().GetResult();
     }
