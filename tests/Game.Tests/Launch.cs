@@ -73,7 +73,7 @@ namespace Game.Tests
         {
             Wait(1);
             if (Active("AdvicePage/_Other")) Tap("AdvicePage/_Other/bg/yes");
-            Wait(2.5f);
+            Wait(3.5f);
             return this;
         }
 
