@@ -196,6 +196,22 @@ namespace Game.Tests
             Assert.Equal(5, GameMgr.Instance.choseWorldData.PlayingNum);
         }
 
+        [Fact]
+        public void InTheNewFantasyWorldTheEnterButtonLeadsToAMagicLife()
+        {
+            var game = new Launch("NewFantasyWorld").ToMenu();
+            game.OpenWorlds();
+            Assert.Equal(Utility.GameStates.Talent, GameMgr.Instance._gameStates);
+            Assert.Equal(1000001, GameMgr.Instance.WORLDID);
+            game.Wait(1.6f);
+            game.EnterLife();
+            Assert.Equal(1, GameMgr.Instance.WorldIndex);
+            game.PlayToEnd();
+            Assert.True(game.Active("PlayingPage/PlayingUI(Clone)/Content/EndView"));
+            Assert.NotNull(Host.Player.Object("GameRoot/PopUp/Modal_F(Clone)"));
+            Assert.Equal(0, Engine.Errors);
+        }
+
         [Theory]
         [InlineData("LeftBtn", 1)]
         [InlineData("RightBtn", 3)]
