@@ -1,0 +1,154 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Jobs 3, 5, 6, 18 and 19: the real-name check, the main menu, activation, quitting, system information.</summary>
+    public class MenuTests
+    {
+        const string Panel = "AdvicePage/RealName/bg/";
+
+        /// <summary>The panel as the remote config opens it (its https address is out of reach here).</summary>
+        static Launch RealNamePanel()
+        {
+            var game = new Launch();
+            game.Wait(0.1f);
+            game.Find("AdvicePage/RealName").SetActive(true);
+            return game;
+        }
+
+        static void Submit(Launch game, string name, string idCard)
+        {
+            Host.Player.Type("GameRoot/Canvas/" + Panel + "InputFieldName", name);
+            Host.Player.Type("GameRoot/Canvas/" + Panel + "InputFieldIdCard", idCard);
+            game.Tap(Panel + "Button");
+            game.Wait(0.2f);
+        }
+
+        [Fact]
+        public void RealNameAsksForBothFieldsAndTheAgreement()
+        {
+            var game = RealNamePanel();
+            Submit(game, "张三", "110101199003071234");
+            Assert.Equal("请同意隐私协议后点击确认按钮", game.Text("AdvicePage/Tips"));
+            game.Tap(Panel + "GouxuanTongyi/Gouxuan");
+            Assert.Equal("Gouxuan_true", game.Find(Panel + "GouxuanTongyi/Gouxuan").GetComponent<UnityEngine.UI.Image>().sprite.name);
+            Submit(game, "张三", "");
+            Assert.Equal("姓名或身份证号不能为空", game.Text("AdvicePage/Tips"));
+        }
+
+        [Theory]
+        [InlineData("110101199003071234", 1)]
+        [InlineData("110101201503071234", 2)]
+        public void RealNameStoresAdultOrMinorFromTheServersAnswer(string idCard, int stored)
+        {
+            using (new Server())
+            {
+                var game = RealNamePanel();
+                game.Tap(Panel + "GouxuanTongyi/Yinsi");
+                game.Tap(Panel + "_Other/bg/yes");   // agreeing in the privacy page ticks the box
+                Submit(game, "张三", idCard);
+                Assert.Equal(stored, PlayerPrefs.GetInt("isRealName"));
+                Assert.Equal(stored == 2, game.Active("AdvicePage/RealName/NoAdleTips"));
+                if (stored == 1) Assert.Equal("验证成功", game.Text("AdvicePage/Tips"));
+                Assert.DoesNotContain("id_card", game.Log.ToString().Split('\n').First(l => l.Length > 20 && !l.Contains(' ') && l.EndsWith("=")));
+            }
+        }
+
+        [Fact]
+        public void RealNameShowsTheServersRefusal()
+        {
+            using (new Server())
+            {
+                var game = RealNamePanel();
+                game.Tap(Panel + "GouxuanTongyi/Gouxuan");
+                Submit(game, "张三", "11010119900307");
+                Assert.Equal("身份证号码格式错误", game.Text("AdvicePage/Tips"));
+                Assert.Equal(0, PlayerPrefs.GetInt("isRealName"));
+            }
+        }
+
+        [Fact]
+        public void MenuPagesOpenAndCloseAndMusicMutesEverySource()
+        {
+            using (new Server())
+            {
+                var game = new Launch().ToMenu();
+                Assert.Equal("当前版本：v1.0.0", game.Text("LoginPage/TextBox/Version"));
+                foreach (var (button, page, close) in new[] { ("TextBox/Ctrl/AgrBtn", "OtherTapYonghu", "bg/yes"), ("TextBox/Ctrl/PriBtn", "OtherTapYinsi", "bg/no"), ("12+", "AgeAppropriateTips", "Return") })
+                {
+                    game.Tap("LoginPage/" + button);
+                    Assert.True(game.Active("LoginPage/" + page));
+                    game.Tap("LoginPage/" + page + "/" + close);
+                    Assert.False(game.Active("LoginPage/" + page));
+                }
+                game.Tap("LoginPage/OpenAudio");
+                Assert.True(game.Active("LoginPage/CloseAudio"));
+                var sources = Host.Player.Object("GameRoot/Audio").transform.Cast<Transform>().Select(t => t.GetComponent<AudioSource>())
+                    .Append(game.Find("").GetComponent<AudioSource>()).ToList();
+                Assert.All(sources, s => Assert.True(s.mute));
+                game.Tap("LoginPage/CloseAudio");
+                Assert.All(sources, s => Assert.False(s.mute));
+
+                game.Tap("LoginPage/Submission");
+                Assert.Contains("OpenURL: http://127.0.0.1:" + Server.Port + "/feedback", game.Log.ToString());
+                game.Tap("LoginPage/GiftBtn");
+                Assert.True(game.Active("LoginPage/GiftCodeMod"));
+            }
+        }
+
+        [Fact]
+        public void AMinorReachesTheExperiencePageOnlyInPlayHours()
+        {
+            var game = new Launch().ToMenu();
+            GameMgr.Instance.IsRealName = "1";
+            PlayerPrefs.SetInt("isRealName", 2);
+            game.Tap("LoginPage/Strengthen");
+            DateTime now = DateTime.Now;
+            bool open = JudgeHoliday.JudIsGame(now.Year, now.Month, now.Day) && now.Hour >= 20 && now.Hour <= 21;
+            Assert.Equal(open, game.Active("ExperiencePage"));
+            Assert.Equal(!open, game.Active("LoginPage/AgeTips"));
+            game.Tap("LoginPage/AgeTips/Return");
+            PlayerPrefs.SetInt("isRealName", 1);   // an adult at any hour
+            game.Tap("LoginPage/Strengthen");
+            Assert.True(game.Active("ExperiencePage"));
+        }
+
+        [Fact]
+        public void TheTestPackageAsksForActivationAndTheServerRefusesEveryCode()
+        {
+            using (new Server())
+            {
+                var game = new Launch("Main", null, "isTestPackage").ToMenu();
+                const string page = "LoginPage/ActivationCode(Clone)/";
+                Assert.True(game.Active(page + "SubBg"));
+                Host.Player.Type("GameRoot/Canvas/" + page + "SubBg/InputActCode", "ABCD-1234");
+                game.Tap(page + "SubBg/YesBtn");
+                Assert.Equal("激活码无效：ABCD-1234", game.Text(page + "Tips"));
+                Host.Player.Type("GameRoot/Canvas/" + page + "SubBg/InputActCode", "");
+                game.Tap(page + "SubBg/YesBtn");
+                Assert.Equal("设备未激活，请输入激活码", game.Text(page + "Tips"));
+                Assert.True(game.Active(page + "SubBg"));
+                Assert.Contains("\"deviceId\":\"" + SystemInfo.deviceUniqueIdentifier + "\"", game.Log.ToString());   // the system information, posted
+            }
+        }
+
+        [Fact]
+        public void EscapeTwiceWithinTwoSecondsQuitsAndSaves()
+        {
+            var game = new Launch().ToMenu();
+            game.ChooseWorld("Chose_Xiuxian");
+            game.EnterLife();
+            Host.Player.Key(KeyCode.Escape);
+            game.Wait(2.5f);
+            Host.Player.Key(KeyCode.Escape);   // the first press has lapsed
+            Assert.False(Engine.HasQuit);
+            game.Wait(1);
+            Host.Player.Key(KeyCode.Escape);
+            Assert.True(Engine.HasQuit);
+            Assert.NotNull(LocalDataMgr.Instance.LoadPlayingSaveData());
+        }
+    }
+}
