@@ -111,7 +111,7 @@ public static class GameScene
         friendsShipUI.BaiSSRIcon = Sprites("BaiSSRIcon", 2);
         friendsShipUI.SROrSSR = Sprites("SROrSSR", 2);
         loginUI.friendShip = friendsShip;
-        GameObject itemSeed = ItemSeedPrefab();
+        GameObject itemSeed = Prefab("ItemSeed", typeof(ItemCtrl));
         Child(friendsShip, "RoleContent/BaiLuozhu_SR/TalkGift/GiftScroll/Viewport/Content").AddComponent<ItemListCtrl>()._itemSeed = itemSeed;
         Child(friendsShip, "RoleContent/BaiLuozhu_SSR/TalkGift/GiftScroll/Viewport/Content").AddComponent<ItemListCtrlSSR>()._itemSeed = itemSeed;
         foreach (string role in new[] { "BaiLuozhu_SR", "BaiLuozhu_SSR" })
@@ -246,20 +246,14 @@ public static class GameScene
         playingUI._overGame_F = Prefab("OverGame_F", typeof(OverGameSc));
         playingUI._overBg = Sprites("OverBg", 3);
         playingUI._overReturn = Sprites("OverReturn", 3);
-        playingUI.Bubble = new GameObject[0];
         return prefab;
     }
 
     private static GameObject AwardPrefab(string name)
     {
         GameObject prefab = Prefab(name, typeof(Button), typeof(AwardExpBezierObj));
+        prefab.GetComponent<AwardExpBezierObj>().flyTime = 4f;
         Child(prefab, "Text").AddComponent<Text>();
-        return prefab;
-    }
-
-    private static GameObject ItemSeedPrefab()
-    {
-        GameObject prefab = Prefab("ItemSeed", typeof(ItemCtrl));
         return prefab;
     }
     #endregion

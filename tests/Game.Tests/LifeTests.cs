@@ -176,6 +176,7 @@ namespace Game.Tests
             Assert.True(game.Active("PlayingPage/PlayingUI(Clone)/Content/EndView/Btn_1"));
             Assert.Equal(1, GameMgr.Instance.choseWorldData.PlayingNum);
             Assert.Equal(2, GameMgr.Instance.friendsSaveData.friendsList[1].whetherLock);   // event 4920012 woke the SSR companion
+            Assert.NotNull(game.Find("PlayingPage/PlayingUI(Clone)/HeadAnim(Clone)"));   // 白洛竹 appeared with it
             Assert.Null(LocalDataMgr.Instance.LoadPlayingSaveData());
             game.Wait(3);
             Assert.False(game.Active("HuManWin"));

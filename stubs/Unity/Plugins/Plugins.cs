@@ -34,7 +34,7 @@ namespace RewardVideoSdk
     public static class RewardVideoAd
     {
         public static float PlaySeconds = 1f;
-        public static bool Showing { get; private set; }
+        public static bool Showing { get; internal set; }
         public static void Show(Action<bool> onReward, Action<int> onError)
         {
             if (Showing) { Engine.After(0, () => onError?.Invoke(1)); return; }
@@ -51,11 +51,9 @@ namespace AnalyticsSdk
     /// <summary>An analytics SDK: logs each event with its parameters.</summary>
     public static class AnalyticsAgent
     {
-        public static readonly List<string> Sent = new List<string>();
         public static void Event(string eventId, Dictionary<string, string> parameters = null)
         {
             string line = "[analytics] " + eventId + (parameters == null ? "" : " " + string.Join(",", parameters.Select(p => p.Key + "=" + p.Value)));
-            Sent.Add(line);
             Debug.Log(line);
         }
     }

@@ -31,6 +31,7 @@ namespace UnityEngine
             DG.Tweening.DOTween.tweens.Clear();
             frame = 0; Time.time = 0; quitting = quit = false; Errors = 0;
             Input.down.Clear();
+            RewardVideoSdk.RewardVideoAd.Showing = false;
             SceneName = sceneName;
             Application.persistentDataPath = dataPath;
             Directory.CreateDirectory(dataPath);
