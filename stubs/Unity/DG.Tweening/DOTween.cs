@@ -27,8 +27,6 @@ namespace DG.Tweening
         internal Func<Action<float>> start;
         internal UnityEngine.Object target;
         internal TweenCallback onComplete;
-        public bool IsActive() => DOTween.tweens.Contains(this);
-        public void Kill() => DOTween.tweens.Remove(this);
     }
     public class Tweener : Tween { }
 

@@ -3,13 +3,13 @@ using UnityEngine;
 
 namespace Spine
 {
-    public class TrackEntry { public string Animation { get; internal set; } public bool Loop { get; internal set; } }
+    public class TrackEntry { public string Animation { get; internal set; } }
 
     public class AnimationState
     {
         public TrackEntry Current { get; private set; }
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop) =>
-            Current = new TrackEntry { Animation = animationName, Loop = loop };
+            Current = new TrackEntry { Animation = animationName };
     }
 }
 

@@ -23,7 +23,6 @@ namespace UnityEngine.Networking
     {
         internal byte[] bytes;
         public string text => bytes == null ? "" : Encoding.UTF8.GetString(bytes);
-        public byte[] data => bytes;
     }
     public class DownloadHandlerBuffer : DownloadHandler { }
 
@@ -31,7 +30,6 @@ namespace UnityEngine.Networking
     {
         internal UnityWebRequest request;
         public override bool isDone => request.isDone;
-        public UnityWebRequest webRequest => request;
     }
 
     public class UnityWebRequest : IDisposable

@@ -21,14 +21,11 @@ namespace UnityEngine
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public Vector3(float x, float y) : this(x, y, 0) { }
-        public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator *(float d, Vector3 a) => a * d;
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
-        public static float Distance(Vector3 a, Vector3 b) { var d = a - b; return (float)Math.Sqrt(d.x * d.x + d.y * d.y + d.z * d.z); }
         public override string ToString() => $"({x:F1}, {y:F1}, {z:F1})";
     }
 
@@ -69,8 +66,6 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
-        public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
@@ -80,7 +75,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Engine.Out.WriteLine(message);
-        public static void LogWarning(object message) => Engine.Out.WriteLine(message);
         public static void LogError(object message) => Engine.Out.WriteLine(message);
         public static void LogException(Exception exception)
         {
@@ -93,7 +87,6 @@ namespace UnityEngine
     {
         public static float deltaTime => 1f / 30f;
         public static float time { get; internal set; }
-        public static float realtimeSinceStartup => time;
         public static float timeScale { get; set; } = 1;
     }
 
@@ -103,7 +96,6 @@ namespace UnityEngine
         public static void InitState(int seed) => rng = new System.Random(seed);
         public static int Range(int minInclusive, int maxExclusive) => maxExclusive <= minInclusive ? minInclusive : rng.Next(minInclusive, maxExclusive);
         public static float Range(float minInclusive, float maxInclusive) => minInclusive + (float)rng.NextDouble() * (maxInclusive - minInclusive);
-        public static float value => (float)rng.NextDouble();
     }
 
     public static class Screen
@@ -126,7 +118,6 @@ namespace UnityEngine
     {
         public static string persistentDataPath { get; internal set; } = "save";
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static string dataPath => AppContext.BaseDirectory;
         public static string version => "1.0.0";
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -156,8 +147,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && int.TryParse(v, out int i) ? i : defaultValue;
         public static void SetInt(string key, int value) { values[key] = value.ToString(); Save(); }
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) ? v : defaultValue;
-        public static void SetString(string key, string value) { values[key] = value; Save(); }
-        public static void DeleteKey(string key) { values.Remove(key); Save(); }
     }
 
     public class TextAsset : Object
@@ -199,12 +188,10 @@ namespace UnityEngine
         public static string deviceName => Environment.MachineName;
         public static string operatingSystem => "Android OS (stand-in on " + Environment.OSVersion + ")";
         public static string processorType => "x86_64";
-        public static int processorCount => Environment.ProcessorCount;
         public static int systemMemorySize => 4096;
-        public static string graphicsDeviceName => "none";
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Home = 278 }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public static class Input
     {
@@ -232,7 +219,6 @@ namespace UnityEngine
         internal readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         public string playing { get; private set; }
         public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
         public void Play(string stateName) => playing = stateName;
     }
 

@@ -32,7 +32,6 @@ namespace UnityEngine
             return clone;
         }
         public static void Destroy(Object obj, float t = 0) { if (!(obj is null)) Engine.Destroy(obj, t); }
-        public static void DontDestroyOnLoad(Object target) { }
     }
 
     public sealed class GameObject : Object
@@ -72,7 +71,6 @@ namespace UnityEngine
                 return (T)(object)AddComponent(typeof(T));
             return null;
         }
-        public T[] GetComponents<T>() where T : class => components.Where(c => !c.destroyed).OfType<T>().ToArray();
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
@@ -98,13 +96,11 @@ namespace UnityEngine
         public Transform transform => owner.transform;
         public new string name { get => owner.name; set => owner.name = value; }
         public T GetComponent<T>() where T : class => owner.GetComponent<T>();
-        public T[] GetComponents<T>() where T : class => owner.GetComponents<T>();
         public T GetComponentInChildren<T>() where T : class
         {
             foreach (var g in Engine.Tree(owner)) foreach (var c in g.components) if (c is T t) return t;
             return null;
         }
-        public bool CompareTag(string tag) => false;
     }
 
     public class Transform : Component, IEnumerable
@@ -118,7 +114,6 @@ namespace UnityEngine
         public Transform parent { get => parentT; set => SetParent(value); }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public Transform root => parentT == null ? this : parentT.root;
 
         public Vector3 position
         {
@@ -126,7 +121,6 @@ namespace UnityEngine
             set => localPosition = parentT == null ? value : value - parentT.position;
         }
         public Vector3 InverseTransformPoint(Vector3 worldPosition) => worldPosition - position;
-        public Vector3 TransformPoint(Vector3 localPoint) => position + localPoint;
 
         public void SetParent(Transform newParent) => SetParent(newParent, true);
         public void SetParent(Transform newParent, bool worldPositionStays)
@@ -140,8 +134,6 @@ namespace UnityEngine
             if (worldPositionStays) position = world;
             Engine.ActivationChanged(tree, before);
         }
-        public void SetAsLastSibling() { if (parentT != null) { parentT.children.Remove(this); parentT.children.Add(this); } }
-        public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
 
         /// <summary>Finds a child by path; the scene file is not part of the sources, so a missing child is made, active and empty.</summary>
         public Transform Find(string path)
@@ -174,9 +166,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 offsetMin { get; set; }
-        public Vector2 offsetMax { get; set; }
-        public Vector2 anchoredPosition { get => localPosition; set => localPosition = value; }
-        public Vector2 sizeDelta { get; set; }
     }
 
     public class Behaviour : Component
@@ -196,11 +185,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public void StopCoroutine(IEnumerator routine) => Engine.routines.RemoveAll(r => r.owner == this && r.stack.Contains(routine));
-        public void StopCoroutine(Coroutine routine) => Engine.routines.Remove(routine);
-        public void StopAllCoroutines() => Engine.routines.RemoveAll(r => r.owner == this);
         public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Scheduled { owner = this, method = methodName, due = Time.time + time });
-        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-        public bool IsInvoking(string methodName) => Engine.invokes.Any(i => i.owner == this && i.method == methodName);
         public static void print(object message) => Debug.Log(message);
     }
 
