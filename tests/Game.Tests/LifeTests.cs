@@ -49,7 +49,8 @@ namespace Game.Tests
             Assert.Equal(10, GameMgr.Instance.choseWorldData.choseWorldNum);
             Assert.True(game.Tap(Worlds + "Chose/Chose_Mohuan"));   // unlocked at 5 lives
             Assert.Equal(1000001, GameMgr.Instance.WORLDID);
-            Assert.Equal(9, new Launch(save: game.Save).ToMenu().Find("LoginPage") == null ? -1 : GameMgr.Instance.choseWorldData.choseWorldNum);
+            game.Relaunch();
+            Assert.Equal(9, GameMgr.Instance.choseWorldData.choseWorldNum);   // kept in the save
         }
 
         [Fact]
@@ -60,6 +61,13 @@ namespace Game.Tests
             Assert.Contains(GameMgr.Instance.WORLDID, GameMgr.Instance.worldId);
             Assert.Equal(GameMgr.Instance.WORLDID == 1000001 ? GameMgr.Instance.MagicWorldData : GameMgr.Instance.XiuxianWorldDara, GameMgr.Instance.WORLDPLAYDATA);
             Assert.Equal(10, TalentList.talentList.Count);
+
+            TalentList.talentList.Clear();
+            LoadReadTalent.Instance.ReadStreamingTanlent();   // XiuxianTalent.csv: hidden rows are never drawn
+            Assert.Equal(16, LoadReadTalent.Instance.talentList.Count);
+            LoadReadTalent.Instance.RangeTanlent();
+            Assert.InRange(TalentList.talentList.Count, 1, 10);
+            Assert.All(TalentList.talentList, t => Assert.Equal(0, t.hiddent));
 
             GameObject backdrop = new GameObject("WorldPage");
             backdrop.SetActive(false);
