@@ -8,7 +8,7 @@ public class PropBezierObj : MonoBehaviour
     [HideInInspector]
     public Vector3 starPos, curvPos, enPos;
     public float flyTime = 0.8f;
-    private float t;
+    protected float t;
 
     void Update()
     {
@@ -16,8 +16,16 @@ public class PropBezierObj : MonoBehaviour
         transform.localPosition = Bezier(starPos, curvPos, enPos, t);
         if (t >= 1)
         {
-            Destroy(gameObject);
+            Arrive();
         }
+    }
+
+    /// <summary>
+    /// 到达终点
+    /// </summary>
+    protected virtual void Arrive()
+    {
+        Destroy(gameObject);
     }
 
     /// <summary>
