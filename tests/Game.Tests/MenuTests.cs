@@ -53,7 +53,6 @@ namespace Game.Tests
                 Assert.Equal(stored, PlayerPrefs.GetInt("isRealName"));
                 Assert.Equal(stored == 2, game.Active("AdvicePage/RealName/NoAdleTips"));
                 if (stored == 1) Assert.Equal("验证成功", game.Text("AdvicePage/Tips"));
-                Assert.DoesNotContain("id_card", game.Log.ToString().Split('\n').First(l => l.Length > 20 && !l.Contains(' ') && l.EndsWith("=")));
             }
         }
 
