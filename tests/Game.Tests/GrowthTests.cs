@@ -54,6 +54,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheNewFantasyWorldsExperiencePageHasItsOwnLayout()
+        {
+            var game = WithLingYuan(120, "NewFantasyWorld");
+            game.Tap("LoginPage/Strengthen");
+            game.Wait(0.1f);
+            game.Hold(Exp + "UnderButton/UpgradeExpBtn", 5);
+            game.Wait(0.1f);
+            Assert.Equal(1, GameMgr.Instance.playerSaveData.level);
+            Assert.Equal("灵元：" + GameMgr.Instance.playerSaveData.unExperience, game.Text(Exp + "UEbox/GameObject/Font/Text"));
+            game.Tap(Exp + "BodyAndAttribute/BodyImAndAni/Image/WisdomButton");
+            Assert.Equal("1", game.Text(Exp + "BodyAndAttribute/BodyImAndAni/Image/WisdomButton/Text"));
+            Assert.Equal(0, Engine.Errors);
+        }
+
+        [Fact]
         public void TheResetReturnsPointsOnceADayAndTheAdGivesAnother()
         {
             var game = new Launch().ToMenu();
