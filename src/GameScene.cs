@@ -1,3 +1,4 @@
+// Stand-in for the Unity scene files (Main, NewFantasyWorld, HK), which are not part of the sources: built in code.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -164,6 +164,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GiftsRefillOnceADay()
+        {
+            var game = new Launch().ToMenu();
+            game.Tap("LoginPage/FriendShip");
+            game.Tap("FriendsShipPage/Title/UnusedExperience/ReturnUpBtn");
+            game.Tap("LoginPage/FriendShip");
+            Assert.Equal("今日次数：3/3", game.Text(SR + "GiftNumber/Text"));   // the same day: no second refill
+            game.Tap("FriendsShipPage/Title/UnusedExperience/ReturnUpBtn");
+            GameMgr.Instance.playerSaveData.upDateTime = DateTime.Today.ToString();   // the next day has come
+            game.Tap("LoginPage/FriendShip");
+            Assert.Equal("今日次数：6/6", game.Text(SR + "GiftNumber/Text"));
+        }
+
+        [Fact]
         public void AWaitingSsrUnlocksAndItsStagesLockTalents()
         {
             var game = WithLingYuan(1000);
