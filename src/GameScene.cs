@@ -54,6 +54,7 @@ public static class GameScene
         AdvicePageUI advicePageUI = advice.AddComponent<AdvicePageUI>();
         advicePageUI.trueP = new Sprite("Gouxuan_true");
         advicePageUI.falseP = new Sprite("Gouxuan_false");
+        FullScreen(advice, "_Other", "RealName", "RealName/bg/_Other", "RealName/NoRealnameTips", "RealName/NoAdleTips");
         Closed(advice, "_Other", "RealName/NoRealnameTips", "RealName/NoAdleTips", "RealName/bg/_Other", "RealName");
 
         GameObject loading = Child(canvas, "LoadingPage");
@@ -64,6 +65,7 @@ public static class GameScene
         LoginUI loginUI = login.AddComponent<LoginUI>();
         loginUI.friendsBtn = Sprites("FriendsBtn", 2);
         loginUI._ActivationCode = ActivationCodePrefab();
+        FullScreen(login, "OtherTapYinsi", "OtherTapYonghu", "AgeAppropriateTips", "AgeTips", "GiftCodeMod", "LoadSavedBg", "LoadSavedBg_f");
         Closed(login, "OtherTapYinsi", "OtherTapYonghu", "AgeAppropriateTips", "AgeTips", "GiftCodeMod", "FriendShip/FriendsShipGoldText");
         Child(login, "LoadSavedBg").AddComponent<LoadSavedUI>();
         Child(login, "LoadSavedBg_f").AddComponent<LoadSavedUI>();
@@ -71,6 +73,7 @@ public static class GameScene
         if (!fantasy)
         {
             GameObject choseWorld = Child(login, "ChoseWorldBg");
+            FullScreen(choseWorld, "");
             choseWorld.AddComponent<ChoseWorldUI>().choseWorldSprite = Sprites("ChoseWorld", 9);
             choseWorld.SetActive(false);
         }
@@ -95,6 +98,7 @@ public static class GameScene
         playing.AddComponent<PlayingPageUI>().playingPrefab = PlayingPrefab();
 
         GameObject experience = Child(canvas, "ExperiencePage");
+        FullScreen(experience, "");
         Child(experience, "UnderButton/UpgradeExpBtn").AddComponent<ButtonLongPress>();
         AttAniPool attAniPool = experience.AddComponent<AttAniPool>();
         attAniPool.attPrefab = Prefab("Att", typeof(ExperienceBezierObj));
@@ -121,12 +125,14 @@ public static class GameScene
         }
         Child(friendsShip, "RoleIm/BaiLuoZhu").AddComponent<SkeletonGraphic>();
         Child(friendsShip, "RoleIm/BaiLuozhu_SSR/bailuozhu2").AddComponent<SkeletonGraphic>();
+        FullScreen(friendsShip, "", "GiftNoNumberWindow");
         Closed(friendsShip, "GiftNoNumberWindow");
         friendsShip.SetActive(false);
         #endregion
 
         GameObject errorObj = Child(canvas, "ErrorUI");
         errorObj.AddComponent<ErrorUI>();
+        FullScreen(errorObj, "");
         errorObj.SetActive(false);
         mgr._errorObj = errorObj;
         Child(canvas, "QuitText").AddComponent<Text>();
@@ -159,6 +165,21 @@ public static class GameScene
         return parent.transform.Find(path).gameObject;
     }
 
+    /// <summary>
+    /// 全屏的弹窗：挡住下面的点击
+    /// </summary>
+    private static void FullScreen(GameObject parent, params string[] paths)
+    {
+        foreach (string path in paths)
+        {
+            GameObject cover = path == "" ? parent : Child(parent, path);
+            cover.GetComponent<Image>();
+            RectTransform rect = (RectTransform)cover.transform;
+            rect.anchorMin = new Vector2(0, 0);
+            rect.anchorMax = new Vector2(1, 1);
+        }
+    }
+
     private static void Closed(GameObject parent, params string[] paths)
     {
         foreach (string path in paths)
@@ -188,6 +209,7 @@ public static class GameScene
     private static GameObject ActivationCodePrefab()
     {
         GameObject prefab = Prefab("ActivationCode", typeof(ActivationCodeUI));
+        FullScreen(prefab, "");
         Child(prefab, "SubBg/InputActCode").AddComponent<InputField>();
         return prefab;
     }
@@ -217,6 +239,7 @@ public static class GameScene
     private static GameObject ModalPrefab(string name)
     {
         GameObject prefab = Prefab(name, typeof(ModlUI));
+        FullScreen(prefab, "");
         ModlUI modlUI = prefab.GetComponent<ModlUI>();
         modlUI._citySprites = Sprites(name + "_City", 3).ToList();
         modlUI._fantasySprites = Sprites(name + "_Fantasy", 3).ToList();
@@ -245,6 +268,8 @@ public static class GameScene
         playingUI._msgClass_btn = MsgClassPrefab("MsgClass_btn");
         playingUI._overGame = Prefab("OverGame", typeof(OverGameSc));
         playingUI._overGame_F = Prefab("OverGame_F", typeof(OverGameSc));
+        FullScreen(playingUI._overGame, "");
+        FullScreen(playingUI._overGame_F, "");
         playingUI._overBg = Sprites("OverBg", 3);
         playingUI._overReturn = Sprites("OverReturn", 3);
         return prefab;

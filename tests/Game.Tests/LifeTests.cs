@@ -247,6 +247,9 @@ namespace Game.Tests
             game.ChooseWorld("Chose_Xiuxian");
             game.EnterLife();
             game.PlayToEnd();
+            Assert.False(game.Tap("PlayingPage/PlayingUI(Clone)/Content/EndView/Btn_1"));   // the reward popup is over it
+            Host.Player.Tap("GameRoot/PopUp/Modal(Clone)/Bg/LeftBtn");
+            game.Wait(4);
             game.Tap("PlayingPage/PlayingUI(Clone)/Content/EndView/Btn_1");
             string summary = game.Text("PlayingPage/PlayingUI(Clone)/OverGame(Clone)/OverBg/OverText");
             Assert.Equal("享年：12岁\n结局：飞升\n飞升成功", summary);

@@ -123,6 +123,7 @@ namespace Game.Tests
                 var game = new Launch("Main", null, "isTestPackage").ToMenu();
                 const string page = "LoginPage/ActivationCode(Clone)/";
                 Assert.True(game.Active(page + "SubBg"));
+                Assert.False(game.Tap("LoginPage/Access"));   // the menu stays behind the activation page
                 Host.Player.Type("GameRoot/Canvas/" + page + "SubBg/InputActCode", "ABCD-1234");
                 game.Tap(page + "SubBg/YesBtn");
                 Assert.Equal("激活码无效：ABCD-1234", game.Text(page + "Tips"));
@@ -130,6 +131,7 @@ namespace Game.Tests
                 game.Tap(page + "SubBg/YesBtn");
                 Assert.Equal("设备未激活，请输入激活码", game.Text(page + "Tips"));
                 Assert.True(game.Active(page + "SubBg"));
+                Assert.False(game.Tap("LoginPage/Access"));   // the menu stays behind the activation page
                 Assert.Contains("\"deviceId\":\"" + SystemInfo.deviceUniqueIdentifier + "\"", game.Log.ToString());   // the system information, posted
             }
         }

@@ -33,8 +33,17 @@ namespace Host
         static GameObject Target(string path, out string refusal)
         {
             GameObject go = Object(path);
-            refusal = go == null ? "no such object" : !go.activeInHierarchy ? "inactive" : null;
+            refusal = go == null ? "no such object" : !go.activeInHierarchy ? "inactive" : Cover(go) is GameObject over ? "covered by " + PathOf(over.transform) : null;
             return refusal == null ? go : null;
+        }
+
+        /// <summary>A stretched graphic drawn after the target (and not inside it) takes the raycast, as a dialog over a page does.</summary>
+        static GameObject Cover(GameObject target)
+        {
+            var drawn = Engine.roots.ToList().SelectMany(Engine.Tree).Where(g => g.activeInHierarchy).ToList();
+            var inside = new HashSet<GameObject>(Engine.Tree(target));
+            return drawn.Skip(drawn.IndexOf(target) + 1).FirstOrDefault(g => !inside.Contains(g)
+                && ((RectTransform)g.transform).Stretched && g.components.OfType<Graphic>().Any(c => c.enabled && c.raycastTarget));
         }
 
         /// <summary>Sends the event to the first object from the target up that handles it, as Unity's event system does.</summary>

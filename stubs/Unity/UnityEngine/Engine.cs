@@ -279,6 +279,8 @@ namespace UnityEngine
             if (parent != null) { go.transform.parentT = parent; parent.children.Add(go.transform); } else roots.Add(go);
             go.transform.localPosition = src.transform.localPosition;
             go.transform.localScale = src.transform.localScale;
+            ((RectTransform)go.transform).anchorMin = ((RectTransform)src.transform).anchorMin;
+            ((RectTransform)go.transform).anchorMax = ((RectTransform)src.transform).anchorMax;
             map[src] = go;
             map[src.transform] = go.transform;
             foreach (var c in src.components)

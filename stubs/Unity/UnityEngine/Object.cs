@@ -166,6 +166,10 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 offsetMin { get; set; }
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+        /// <summary>Stretched over its parent: what it draws covers everything drawn before it.</summary>
+        internal bool Stretched => anchorMin.x == 0 && anchorMin.y == 0 && anchorMax.x == 1 && anchorMax.y == 1;
     }
 
     public class Behaviour : Component
