@@ -55,7 +55,6 @@ namespace Host
                 var handlers = t.gameObject.components.OfType<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToList();
                 if (handlers.Count == 0) continue;
                 if (checkInteractable && handlers.All(h => h is Selectable s && !s.interactable)) { refusal = "not interactable"; return false; }
-                var data = new PointerEventData { pointerPress = t.gameObject };
                 foreach (var h in handlers)
                 {
                     try { send(h); } catch (Exception e) { Debug.LogException(e); }
