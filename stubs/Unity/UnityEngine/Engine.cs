@@ -198,8 +198,6 @@ namespace UnityEngine
                 try { t.action(); } catch (Exception e) { Debug.LogException(e); }
             }
             DG.Tweening.DOTween.Advance(Time.deltaTime);
-            foreach (var mb in behaviours.ToList())
-                if (mb.started && !mb.destroyed && mb.isActiveAndEnabled) Send(mb, "LateUpdate");
             foreach (var co in routines.ToList())
                 if (routines.Contains(co) && co.wait is WaitForEndOfFrame) Step(co);
             foreach (var d in destroys.Where(x => x.Value <= Time.time + 1e-4f).ToList())
