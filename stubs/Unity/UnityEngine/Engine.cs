@@ -17,7 +17,7 @@ namespace UnityEngine
         internal static List<Coroutine> routines = new List<Coroutine>();
         internal static List<Scheduled> invokes = new List<Scheduled>();
         internal static List<(Action action, float due)> timers = new List<(Action, float)>();
-        internal static Dictionary<Object, float> destroys = new Dictionary<Object, float>();
+        internal static Dictionary<Object, float> destroys = new Dictionary<Object, float>(ReferenceEqualityComparer.Instance);
         internal static int frame;
         internal static bool quitting, quit;
         public static TextWriter Out = Console.Out;
@@ -259,7 +259,7 @@ namespace UnityEngine
         internal static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
-            var map = new Dictionary<Object, Object>();
+            var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject clone = CloneTree(src, parent, map, true);
             foreach (var pair in map.ToList())
                 if (pair.Key is Component from && !(from is Transform)) CopyFields(from, (Component)pair.Value, map);
