@@ -238,12 +238,10 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
     /// </summary>
     private void SavedGame()
     {
-        // If either object is missing, both are recreated together, which discards any ids
-        // gathered so far in this session.
-        if (playingData == null || TempRemoveId == null)
+        // A life begun in this session has no run state yet; the ids it removed so far are kept.
+        if (playingData == null)
         {
             playingData = new PlayingData();
-            TempRemoveId = new List<int>();
         }
         playingData.data = JsonMapper.ToJson(_mainData);
         playingData.states = states;

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 
@@ -46,9 +47,12 @@ namespace Game.Tests
         public static void Hold(this Launch game, string path, float seconds) => Host.Player.Hold("GameRoot/Canvas/" + path, seconds);
 
         /// <summary>Taps the page, answering yes to each choice, until the end view shows.</summary>
-        public static void PlayToEnd(this Launch game, int taps = 60)
+        public static void PlayToEnd(this Launch game) => game.PlayUntil(() => game.Active("PlayingPage/PlayingUI(Clone)/Content/EndView"));
+
+        /// <summary>Taps the page, answering yes to each choice, until done (60 taps at most).</summary>
+        public static void PlayUntil(this Launch game, Func<bool> done)
         {
-            for (int i = 0; i < taps && !game.Active("PlayingPage/PlayingUI(Clone)/Content/EndView"); i++)
+            for (int i = 0; i < 60 && !done(); i++)
             {
                 if (game.Active(Scroll + "MsgClass_btn(Clone)/Ctrl")) game.Tap(Scroll + "MsgClass_btn(Clone)/Ctrl/Yes_Btn");
                 else game.Tap("PlayingPage/PlayingUI(Clone)");

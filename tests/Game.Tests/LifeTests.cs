@@ -274,10 +274,14 @@ namespace Game.Tests
             var game = new Launch().ToMenu();
             game.ChooseWorld("Chose_Xiuxian");
             game.EnterLife();
-            for (int i = 0; i < 3; i++) { game.Tap("PlayingPage/PlayingUI(Clone)"); game.Wait(0.6f); }
+            game.PlayUntil(() => game.Story().Contains("一位散修"));   // once-only (2000022)
+            game.Wait(3.6f);
+            game.Tap("PlayingPage/PlayingUI(Clone)");
+            game.Wait(0.6f);
             Host.Player.Focus(false);
             PlayingData saved = LocalDataMgr.Instance.LoadPlayingSaveData();
             Assert.NotNull(saved);
+            Assert.Contains(2000022, LocalDataMgr.Instance.LoadTempData());
             Assert.Equal(2000001, saved.worldId);
             int year = PlayerMod.atYear, magic = PlayerMod.physique;
 
@@ -293,6 +297,7 @@ namespace Game.Tests
             next.PlayToEnd();
             Assert.Contains("白日飞升", next.Story());
             Assert.Contains(LitJson.JsonMapper.ToObject(saved.data)["content"].ToString(), next.Story());   // it goes on from the saved event
+            Assert.DoesNotContain("一位散修", next.Story());   // removed events stay removed
 
             var third = next.Relaunch().ToMenu();
             third.Tap("LoginPage/Access");
@@ -342,12 +347,7 @@ namespace Game.Tests
                 var game = new Launch().ToMenu();
                 game.ChooseWorld("Chose_Xiuxian");
                 game.EnterLife();
-                for (int i = 0; i < 30 && !game.Story().Contains("藏经阁"); i++)
-                {
-                    if (game.Active(Life.Scroll + "MsgClass_btn(Clone)/Ctrl")) game.Tap(Life.Scroll + "MsgClass_btn(Clone)/Ctrl/Yes_Btn");
-                    else game.Tap("PlayingPage/PlayingUI(Clone)");
-                    game.Wait(i % 5 == 4 ? 3.6f : 0.6f);
-                }
+                game.PlayUntil(() => game.Story().Contains("藏经阁"));
                 string row = Life.Scroll + "MsgClass(Clone)";
                 Assert.Equal("来自制作者：青衫客", game.Text(row + "/ForAuthor/Text"));
                 game.Tap(row + "/Has/Button");
