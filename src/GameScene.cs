@@ -153,6 +153,10 @@ public static class GameScene
         mgr.Modal = ModalPrefab("Modal");
         mgr.Modal_F = ModalPrefab("Modal_F");
         mgr.HeadAnim = Prefab("HeadAnim", typeof(BaiLuoZhuAnim));
+        // 头像动画的剪辑在结尾（1 秒）调用动画事件 OpenBai
+        AnimationClip headClip = new AnimationClip();
+        headClip.AddEvent(new AnimationEvent { time = 1.0f, functionName = "OpenBai" });
+        mgr.HeadAnim.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { headClip } };
         mgr.HeadAnim.GetComponent<BaiLuoZhuAnim>().baiLuozhu = Prefab("BaiLuozhu");
         mgr.HeadAnim.GetComponent<BaiLuoZhuAnim>().baiLuozhu.SetActive(false);
 

@@ -177,6 +177,13 @@ namespace Game.Tests
             game.Wait(0.6f);
             Assert.Contains("丹修", game.Story());
             Assert.Equal(4, PlayerMod.isProfession);
+            string head = "PlayingPage/PlayingUI(Clone)/HeadAnim(Clone)";
+            game.PlayUntil(() => game.Find(head) != null);   // 4920012 (picture 1): the head's animation event shows 白洛竹
+            game.Wait(1);
+            Assert.True(Host.Player.Object("GameRoot/BaiLuozhu(Clone)").activeSelf);
+            game.Wait(3.5f);
+            Assert.Null(Host.Player.Object("GameRoot/BaiLuozhu(Clone)"));
+            Assert.Null(game.Find(head));
             game.PlayToEnd();
             Assert.Contains("白日飞升", game.Story());
             Assert.Equal(PlayerMod.physique.ToString(), game.Text("PlayingPage/PlayingUI(Clone)/Title/mag/Num"));
@@ -184,7 +191,6 @@ namespace Game.Tests
             Assert.True(game.Active("PlayingPage/PlayingUI(Clone)/Content/EndView/Btn_1"));
             Assert.Equal(1, GameMgr.Instance.choseWorldData.PlayingNum);
             Assert.Equal(2, GameMgr.Instance.friendsSaveData.friendsList[1].whetherLock);   // event 4920012 woke the SSR companion
-            Assert.NotNull(game.Find("PlayingPage/PlayingUI(Clone)/HeadAnim(Clone)"));   // 白洛竹 appeared with it
             Assert.Null(LocalDataMgr.Instance.LoadPlayingSaveData());
             game.Wait(3);
             Assert.False(game.Active("HuManWin"));

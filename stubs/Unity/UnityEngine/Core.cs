@@ -214,12 +214,42 @@ namespace UnityEngine
         public void Stop() => isPlaying = false;
     }
 
+    public class AnimationEvent
+    {
+        public float time { get; set; }
+        public string functionName { get; set; }
+    }
+
+    public class AnimationClip : Object
+    {
+        internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
+        public void AddEvent(AnimationEvent evt) => events.Add(evt);
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+    }
+
     public class Animator : Behaviour
     {
         internal readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        float clipTime;
         public string playing { get; private set; }
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public void SetBool(string name, bool value) => bools[name] = value;
-        public void Play(string stateName) => playing = stateName;
+        public void Play(string stateName) { playing = stateName; clipTime = 0; }
+
+        /// <summary>One frame of the clip being played (the controller's first, until Play names another): each event it passes calls its method on the object's scripts.</summary>
+        internal void Advance(float deltaTime)
+        {
+            AnimationClip clip = runtimeAnimatorController?.animationClips.FirstOrDefault(c => playing == null || c.name == playing);
+            float from = clipTime;
+            clipTime += deltaTime;
+            if (clip == null) return;
+            foreach (AnimationEvent evt in clip.events.Where(e => e.time >= from && e.time < clipTime))
+                foreach (MonoBehaviour mb in gameObject.components.OfType<MonoBehaviour>().ToList()) Engine.Send(mb, evt.functionName);
+        }
     }
 
     public class ParticleSystem : Component

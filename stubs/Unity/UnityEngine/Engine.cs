@@ -14,6 +14,7 @@ namespace UnityEngine
 
         internal static List<GameObject> roots = new List<GameObject>();
         internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        internal static List<Animator> animators = new List<Animator>();
         internal static List<Coroutine> routines = new List<Coroutine>();
         internal static List<Scheduled> invokes = new List<Scheduled>();
         internal static List<(Action action, float due)> timers = new List<(Action, float)>();
@@ -27,7 +28,7 @@ namespace UnityEngine
         /// <summary>Empties the scene and the clock, as a new launch of the app.</summary>
         public static void Reset(string dataPath, string sceneName)
         {
-            roots.Clear(); behaviours.Clear(); routines.Clear(); invokes.Clear(); timers.Clear(); destroys.Clear();
+            roots.Clear(); behaviours.Clear(); animators.Clear(); routines.Clear(); invokes.Clear(); timers.Clear(); destroys.Clear();
             DG.Tweening.DOTween.tweens.Clear();
             frame = 0; Time.time = 0; quitting = quit = false; Errors = 0;
             Input.down.Clear();
@@ -56,6 +57,7 @@ namespace UnityEngine
             c.owner = go;
             go.components.Add(c);
             if (c is MonoBehaviour mb) behaviours.Add(mb);
+            if (c is Animator a) animators.Add(a);
             return c;
         }
 
@@ -185,6 +187,9 @@ namespace UnityEngine
                 if (!mb.started && mb.awoken && !mb.destroyed && mb.isActiveAndEnabled) { mb.started = true; Send(mb, "Start"); }
             foreach (var mb in behaviours.ToList())
                 if (mb.started && !mb.destroyed && mb.isActiveAndEnabled) Send(mb, "Update");
+            animators.RemoveAll(a => a.destroyed);
+            foreach (var a in animators.ToList())
+                if (!a.destroyed && a.isActiveAndEnabled) a.Advance(Time.deltaTime);
             foreach (var co in routines.ToList())
                 if (routines.Contains(co) && !(co.wait is WaitForEndOfFrame) && Ready(co)) Step(co);
             foreach (var inv in invokes.Where(i => i.due <= Time.time + 1e-4f).ToList())
@@ -284,11 +289,7 @@ namespace UnityEngine
             foreach (var c in src.components)
             {
                 if (c is Transform || c.destroyed) continue;
-                var nc = (Component)Activator.CreateInstance(c.GetType(), true);
-                nc.owner = go;
-                go.components.Add(nc);
-                if (nc is MonoBehaviour mb) behaviours.Add(mb);
-                map[c] = nc;
+                map[c] = Attach(go, c.GetType());
             }
             foreach (var child in src.transform.children.ToList()) CloneTree(child.gameObject, go.transform, map, false);
             return go;
