@@ -87,10 +87,13 @@ namespace Game.Tests
             game.Tap(Exp + "UnderButton/ResetExperience");   // none left: the rewarded video gives one
             game.Wait(1.2f);
             Assert.Equal(1, save.resetUnmber);
+            Host.Player.Quit();   // the page, still open, saves it as the scene is torn down
 
+            game = game.Relaunch().ToMenu();
+            save = GameMgr.Instance.playerSaveData;
+            Assert.Equal(1, save.resetUnmber);
             save.resetUnmber = 0;
             save.unUsedTime = DateTime.Now.AddDays(-1).ToString();
-            game.Tap(Exp + "Title/ReturnUpBtn");
             game.Tap("LoginPage/Strengthen");   // a new day gives the reset back
             Assert.Equal(1, save.resetUnmber);
         }

@@ -122,7 +122,7 @@ namespace UnityEngine
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static bool runInBackground { get; set; }
-        /// <summary>The loop ends after OnApplicationQuit reaches every behaviour.</summary>
+        /// <summary>The loop ends after OnApplicationQuit reaches every behaviour and the scene is torn down.</summary>
         public static void Quit() => Engine.Quit();
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
     }

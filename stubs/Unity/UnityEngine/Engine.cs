@@ -213,7 +213,9 @@ namespace UnityEngine
             Input.down.Clear();
             if (quitting && !quit)
             {
+                // then the scene is torn down: OnDisable to each active script, OnDestroy to each
                 SendToAll("OnApplicationQuit");
+                foreach (var root in roots.ToList()) DestroyNow(root);
                 quit = true;
             }
         }
