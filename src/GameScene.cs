@@ -65,8 +65,15 @@ public static class GameScene
         LoginUI loginUI = login.AddComponent<LoginUI>();
         loginUI.friendsBtn = Sprites("FriendsBtn", 2);
         loginUI._ActivationCode = ActivationCodePrefab();
+        // 菜单的按钮先于弹窗：打开的弹窗盖住它们
+        foreach (string button in new[] { "Access", "Strengthen", "FriendShip", "TextBox", "12+", "CloseAudio", "OpenAudio", "Submission", "GiftBtn" })
+        {
+            Child(login, button);
+        }
         FullScreen(login, "OtherTapYinsi", "OtherTapYonghu", "AgeAppropriateTips", "AgeTips", "GiftCodeMod", "LoadSavedBg", "LoadSavedBg_f");
         Closed(login, "OtherTapYinsi", "OtherTapYonghu", "AgeAppropriateTips", "AgeTips", "GiftCodeMod", "FriendShip/FriendsShipGoldText");
+        GameObject giftCodeMod = Child(login, "GiftCodeMod");
+        Child(giftCodeMod, "Close").AddComponent<Button>().onClick.AddListener(() => giftCodeMod.SetActive(false));
         Child(login, "LoadSavedBg").AddComponent<LoadSavedUI>();
         Child(login, "LoadSavedBg_f").AddComponent<LoadSavedUI>();
         Closed(login, "LoadSavedBg", "LoadSavedBg_f");

@@ -80,6 +80,7 @@ namespace Game.Tests
                 {
                     game.Tap("LoginPage/" + button);
                     Assert.True(game.Active("LoginPage/" + page));
+                    Assert.False(game.Tap("LoginPage/Access"));   // the open page covers the menu
                     game.Tap("LoginPage/" + page + "/" + close);
                     Assert.False(game.Active("LoginPage/" + page));
                 }
@@ -95,6 +96,8 @@ namespace Game.Tests
                 Assert.Contains("OpenURL: http://127.0.0.1:" + Server.Port + "/feedback", game.Log.ToString());
                 game.Tap("LoginPage/GiftBtn");
                 Assert.True(game.Active("LoginPage/GiftCodeMod"));
+                game.Tap("LoginPage/GiftCodeMod/Close");
+                Assert.False(game.Active("LoginPage/GiftCodeMod"));
             }
         }
 
