@@ -213,8 +213,8 @@ namespace UnityEngine
             Input.down.Clear();
             if (quitting && !quit)
             {
-                // then the scene is torn down: OnDisable to each active script, OnDestroy to each
                 SendToAll("OnApplicationQuit");
+                // then the scene is torn down: OnDisable to each active script, OnDestroy to each
                 foreach (var root in roots.ToList()) DestroyNow(root);
                 quit = true;
             }
