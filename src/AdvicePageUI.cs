@@ -391,8 +391,7 @@ public class AdvicePageUI : MonoBehaviour
         string day = idCard.Substring(12, 2);//日期
         bstr = year + "- " + month + "- " + day;
         DateTime bday = Convert.ToDateTime(bstr);//以下5行是比较生日 
-        int betweenDay = (DateTime.Now - bday).Days;
-        if ((betweenDay / 365) >= 18)
+        if (bday.AddYears(18) <= DateTime.Now)
         {
             PlayerPrefs.SetInt("isRealName", 1);
         }

@@ -29,12 +29,18 @@ public class ErrorUI : MonoBehaviour
     {
         _title.text = title;
         _content.text = content;
+        var _button1 = transform.Find("Button").GetComponent<Button>();
+        // Added on top of the Awake listener while the dialog is a quit dialog; taken off first, so it
+        // is there once and only then.
+        _button1.onClick.RemoveListener(QuitApp);
         if (IsQuit)
         {
-            var _button1 = transform.Find("Button").GetComponent<Button>();
-            // Added on top of the Awake listener, and it is added again on each SetValue call with
-            // IsQuit set.
-            _button1.onClick.AddListener(() => { Application.Quit(); });
+            _button1.onClick.AddListener(QuitApp);
         }
+    }
+
+    private void QuitApp()
+    {
+        Application.Quit();
     }
 }

@@ -640,18 +640,18 @@ public static class JudgeHoliday
         }
         else
         {
-            // JudWeek checks today's weekday from DateTime.Now, not the year, month and day passed
-            // to JudIsGame.
-            return JudWeek();
+            // JudWeek checks the weekday of the year, month and day passed to JudIsGame.
+            return JudWeek(nowTime);
         }
     }
     /// <summary>
     /// 判断是否是周末（含周五）
     /// </summary>
-    static bool JudWeek()
+    static bool JudWeek(string nowTime)
     {
+        DayOfWeek week = DateTime.ParseExact(nowTime, "yyyy-MM-dd", null).DayOfWeek;
         // Friday counts along with Saturday and Sunday.
-        if (DateTime.Now.DayOfWeek == DayOfWeek.Saturday || DateTime.Now.DayOfWeek == DayOfWeek.Sunday || DateTime.Now.DayOfWeek == DayOfWeek.Friday)
+        if (week == DayOfWeek.Saturday || week == DayOfWeek.Sunday || week == DayOfWeek.Friday)
         {
             return true;
         }

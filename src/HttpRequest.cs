@@ -31,7 +31,7 @@ public class HttpRequest : MonoBehaviour
         // never create a request.
         if (Application.internetReachability == NetworkReachability.NotReachable)
         {
-            callback(false, "网络连接异常");
+            callback?.Invoke(false, "网络连接异常");
             return;
         }
         // A null obj leaves the upload body null, so the request goes out with no payload.
@@ -40,27 +40,26 @@ public class HttpRequest : MonoBehaviour
         request.uploadHandler = new UploadHandlerRaw(requestData);//序列化数据
         request.downloadHandler = new DownloadHandlerBuffer();//反序列化数据 
 
-        request.SendWebRequest();
-        // Spins on the calling thread until the request completes, so the frame stalls for the
-        // full round trip; this method gives no progress updates.
-        while (!request.isDone)
+        // The answer is handled on the main thread once the request completes, so the frame goes
+        // on during the round trip; this method gives no progress updates.
+        request.SendWebRequest().completed += (operation) =>
         {
-            continue;
-        }
-        if (request.isDone)
-        {
-            //通过请求对象的responseCode，可以得到请求状态码（返回结果数值）
-            if (request.responseCode == 200)
+            if (request.isDone)
             {
-                resstr = request.downloadHandler.text;
-                callback(true, resstr);
+                //通过请求对象的responseCode，可以得到请求状态码（返回结果数值）
+                if (request.responseCode == 200)
+                {
+                    resstr = request.downloadHandler.text;
+                    callback?.Invoke(true, resstr);
+                }
+                else
+                {
+                    UnityEngine.Debug.LogError("http状态码：" + request.responseCode);
+                    callback?.Invoke(false, request.error);
+                }
             }
-            else
-            {
-                UnityEngine.Debug.LogError("http状态码：" + request.responseCode);
-                callback(false, request.error);
-            }
-        }
+            request.Dispose();
+        };
     }
 
     //协程接收请求,Http请求其实是耗时的,所以我们要用异步
@@ -88,7 +87,7 @@ public class HttpRequest : MonoBehaviour
                 }
                 builder.Append(kv.Key);
                 builder.Append('=');
-                builder.Append(kv.Value);
+                builder.Append(Uri.EscapeDataString(kv.Value));
             }
             parame = builder.ToString();
         }
@@ -114,7 +113,8 @@ public class HttpRequest : MonoBehaviour
             {
                 UnityEngine.Debug.Log(request.GetResponseHeader("Content-Length"));
                 //下载失败
-                callback(false, "下载失败");
+                callback?.Invoke(false, "下载失败");
+                request.Dispose();
                 yield return null;
                 yield break;
             }
@@ -123,24 +123,25 @@ public class HttpRequest : MonoBehaviour
             if (request.responseCode == 200)
             {
                 resstr = request.downloadHandler.text;
-                callback(true, resstr);
+                callback?.Invoke(true, resstr);
             }
             else
             {
                 UnityEngine.Debug.LogError("http状态码：" + request.responseCode);
-                callback(false, request.error);
+                callback?.Invoke(false, request.error);
             }
         }
+        request.Dispose();
     }
 
     /// <summary>
-    /// Fails fast when offline so no coroutine starts; callback must be non-null here too.
+    /// Fails fast when offline so no coroutine starts; a null callback is skipped here too.
     /// </summary>
     public void StartGet(string url, Dictionary<string, string> getParameDic, string method = "GET", Action<bool, string> callback = null)
     {
         if (Application.internetReachability == NetworkReachability.NotReachable)
         {
-            callback(false, "网络连接异常");
+            callback?.Invoke(false, "网络连接异常");
             return;
         }
 

@@ -305,19 +305,19 @@ public class LoginUI : MonoBehaviour
                 // Minor gate, applied only when the server flag IsRealName is "1". A stored
                 // isRealName of 2 marks a minor; any other value, including the default 0 when the
                 // key is missing, is treated as an adult. A minor may enter only on a day
-                // JudIsGame accepts and when the hour is 20 or 21. For example, 21:59 passes but
-                // 22:00 shows AgeTips.
+                // JudIsGame accepts and when the hour is 20. For example, 20:59 passes but
+                // 21:00 shows AgeTips.
                 if (GameMgr.Instance.IsRealName == "1")
                 {
                     if (GetPlayerIsRealName() == 2)
                     {
                         if (JudgeHoliday.JudIsGame(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day))
                         {
-                            // The check uses local device time, and both hour bounds are
-                            // inclusive, so the whole 20:00–21:59 span is allowed.
+                            // The check uses local device time, and the upper hour bound is
+                            // exclusive, so only the 20:00–20:59 span is allowed.
                             if (DateTime.Now.Hour >= 20)
                             {
-                                if (DateTime.Now.Hour <= 21)
+                                if (DateTime.Now.Hour < 21)
                                 {
                                     Debug.Log("周末晚上8-9点可用玩");
                                     GameMgr.Instance.OpenExperiencePage();

@@ -113,7 +113,7 @@ public class MsgClassBtnCtrl : MonoBehaviour
     void HttpPost()
     {
         // The toggles are locked while the request is in flight, and stay locked after a
-        // successful reply, so each device votes once per open widget.
+        // successful reply, so each device votes once per open widget; a failed vote unlocks them.
         foreach (var item in Toggles)
         {
             item.interactable = false;
@@ -128,6 +128,10 @@ public class MsgClassBtnCtrl : MonoBehaviour
         httpdata.time = Utility.GetTimeStamps();
         HttpRequest.Instance.HttpPost(Utility.DIANZAN, httpdata, "POST", (bool isOk, string res) =>
         {
+            foreach (var item in Toggles)
+            {
+                item.interactable = true;
+            }
             if (isOk)
             {
                 // An empty body is ignored, with no message and no count update.

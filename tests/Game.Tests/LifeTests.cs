@@ -343,6 +343,16 @@ namespace Game.Tests
             GameMgr.Instance.WORLDPATH = "Xiuxian.dat";
             GameMgr.Instance.LoadNextData();   // offline: the local file
             Assert.Equal(2000001, int.Parse(ArithmeticMgr.atloaddata["id"].ToString()));
+
+            GameMgr.Instance.IsResart = 0;
+            GameMgr.Instance.OpenErrorUI("网络异常", "", true);   // a quit dialog, closed unused
+            GameMgr.Instance.CloseErrorUI();
+            GameMgr.Instance.OpenErrorUI("网络异常", "");
+            game.Tap("ErrorUI/Button");
+            Assert.False(Engine.HasQuit);   // a later dialog without the quit flag only closes
+            GameMgr.Instance.OpenErrorUI("网络异常", "", true);
+            game.Tap("ErrorUI/Button");
+            Assert.True(Engine.HasQuit);
         }
 
         [Fact]

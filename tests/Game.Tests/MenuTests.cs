@@ -101,21 +101,40 @@ namespace Game.Tests
             }
         }
 
-        [Fact]
-        public void AMinorReachesTheExperiencePageOnlyInPlayHours()
+        [Theory]
+        [InlineData(20, true, true)]
+        [InlineData(21, true, false)]   // 8 to 9 pm only
+        [InlineData(20, false, false)]  // a listed work day
+        public void AMinorReachesTheExperiencePageOnlyInPlayHours(int hour, bool holiday, bool open)
         {
-            var game = new Launch().ToMenu();
-            GameMgr.Instance.IsRealName = "1";
-            PlayerPrefs.SetInt("isRealName", 2);
-            game.Tap("LoginPage/Strengthen");
-            DateTime now = DateTime.Now;
-            bool open = JudgeHoliday.JudIsGame(now.Year, now.Month, now.Day) && now.Hour >= 20 && now.Hour <= 21;
-            Assert.Equal(open, game.Active("ExperiencePage"));
-            Assert.Equal(!open, game.Active("LoginPage/AgeTips"));
-            game.Tap("LoginPage/AgeTips/Return");
-            PlayerPrefs.SetInt("isRealName", 1);   // an adult at any hour
-            game.Tap("LoginPage/Strengthen");
-            Assert.True(game.Active("ExperiencePage"));
+            string zone = Environment.GetEnvironmentVariable("TZ");
+            int offset = ((hour - DateTime.UtcNow.Hour) % 24 + 24) % 24;
+            if (offset > 14) offset -= 24;
+            try
+            {
+                // the phone's clock set to a zone where it is now that hour
+                Environment.SetEnvironmentVariable("TZ", offset == 0 ? "Etc/GMT" : "Etc/GMT" + (offset > 0 ? "-" : "+") + Math.Abs(offset));
+                TimeZoneInfo.ClearCachedData();
+                var game = new Launch().ToMenu();
+                string today = DateTime.Now.ToString("yyyy-MM-dd");
+                JudgeHoliday.holidayDicKeyList.Add(today);
+                JudgeHoliday.judHolidayDic[today] = LitJson.JsonMapper.ToObject("{\"holiday\":" + (holiday ? "true" : "false") + "}");
+                GameMgr.Instance.IsRealName = "1";
+                PlayerPrefs.SetInt("isRealName", 2);
+                game.Tap("LoginPage/Strengthen");
+                Assert.Equal(hour, DateTime.Now.Hour);
+                Assert.Equal(open, game.Active("ExperiencePage"));
+                Assert.Equal(!open, game.Active("LoginPage/AgeTips"));
+                game.Tap("LoginPage/AgeTips/Return");
+                PlayerPrefs.SetInt("isRealName", 1);   // an adult at any hour
+                game.Tap("LoginPage/Strengthen");
+                Assert.True(game.Active("ExperiencePage"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
         }
 
         [Fact]
@@ -136,6 +155,24 @@ namespace Game.Tests
                 Assert.True(game.Active(page + "SubBg"));
                 Assert.False(game.Tap("LoginPage/Access"));   // the menu stays behind the activation page
                 Assert.Contains("\"deviceId\":\"" + SystemInfo.deviceUniqueIdentifier + "\"", game.Log.ToString());   // the system information, posted
+            }
+        }
+
+        [Fact]
+        public void PostsAnswerInALaterFrameAndRequestsMayLeaveTheCallbackOut()
+        {
+            using (new Server())
+            {
+                var game = new Launch();
+                string answer = null;
+                HttpRequest.Instance.HttpPost(Utility.Uservisitors, new SystemInfoData { deviceId = "d1" }, "POST", (isOk, res) => answer = res);
+                Assert.Null(answer);   // the frame is not held for the round trip
+                game.Wait(0.1f);
+                Assert.Contains("\"deviceId\":\"d1\"", answer);
+                HttpRequest.Instance.HttpPost(Utility.Uservisitors, new SystemInfoData());
+                HttpRequest.Instance.StartGet(Utility.AWARDURL, null);
+                game.Wait(0.1f);
+                Assert.Equal(0, Engine.Errors);
             }
         }
 

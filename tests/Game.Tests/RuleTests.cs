@@ -15,16 +15,15 @@ namespace Game.Tests
         public void JudgeHolidayReadsTheTableThenTheWeekday()
         {
             new Launch();
-            DateTime today = DateTime.Now;
-            bool weekend = today.DayOfWeek == DayOfWeek.Friday || today.DayOfWeek == DayOfWeek.Saturday || today.DayOfWeek == DayOfWeek.Sunday;
-            // nothing listed: the weekday rule, Friday to Sunday
-            Assert.Equal(weekend, JudgeHoliday.JudIsGame(2031, 2, 3));
+            // nothing listed: the weekday rule, Friday to Sunday, of the date asked
+            Assert.False(JudgeHoliday.JudIsGame(2031, 2, 3));   // a Monday
+            Assert.True(JudgeHoliday.JudIsGame(2031, 2, 7));    // a Friday
             JudgeHoliday.holidayDicKeyList.AddRange(new[] { "2031-02-03", "2031-02-08" });
             JudgeHoliday.judHolidayDic["2031-02-03"] = JsonMapper.ToObject("{\"holiday\":true,\"date\":\"2031-02-03\"}");
             JudgeHoliday.judHolidayDic["2031-02-08"] = JsonMapper.ToObject("{\"holiday\":false,\"date\":\"2031-02-08\"}");
             Assert.True(JudgeHoliday.JudIsGame(2031, 2, 3));    // a listed holiday, a Monday
             Assert.False(JudgeHoliday.JudIsGame(2031, 2, 8));   // a listed work day, a Saturday
-            Assert.Equal(weekend, JudgeHoliday.JudIsGame(2031, 2, 4));
+            Assert.False(JudgeHoliday.JudIsGame(2031, 2, 4));   // a Tuesday
         }
 
         [Fact]

@@ -204,7 +204,16 @@ namespace UnityEngine
     public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public class WaitForSecondsRealtime : YieldInstruction { public float waitTime; public WaitForSecondsRealtime(float time) { waitTime = time; } }
-    public class AsyncOperation : YieldInstruction { public virtual bool isDone { get; internal set; } }
+    public class AsyncOperation : YieldInstruction
+    {
+        public virtual bool isDone { get; internal set; }
+        /// <summary>Called on the main thread in the first frame after the operation is done; at once when it is done already.</summary>
+        public event Action<AsyncOperation> completed
+        {
+            add { if (isDone) value(this); else Engine.completions.Add((this, value)); }
+            remove => Engine.completions.Remove((this, value));
+        }
+    }
 
     public class AudioSource : Behaviour
     {

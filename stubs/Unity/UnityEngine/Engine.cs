@@ -18,6 +18,7 @@ namespace UnityEngine
         internal static List<Coroutine> routines = new List<Coroutine>();
         internal static List<Scheduled> invokes = new List<Scheduled>();
         internal static List<(Action action, float due)> timers = new List<(Action, float)>();
+        internal static List<(AsyncOperation op, Action<AsyncOperation> call)> completions = new List<(AsyncOperation, Action<AsyncOperation>)>();
         internal static Dictionary<Object, float> destroys = new Dictionary<Object, float>(ReferenceEqualityComparer.Instance);
         internal static int frame;
         internal static bool quitting, quit;
@@ -28,7 +29,7 @@ namespace UnityEngine
         /// <summary>Empties the scene and the clock, as a new launch of the app.</summary>
         public static void Reset(string dataPath, string sceneName)
         {
-            roots.Clear(); behaviours.Clear(); animators.Clear(); routines.Clear(); invokes.Clear(); timers.Clear(); destroys.Clear();
+            roots.Clear(); behaviours.Clear(); animators.Clear(); routines.Clear(); invokes.Clear(); timers.Clear(); completions.Clear(); destroys.Clear();
             DG.Tweening.DOTween.tweens.Clear();
             frame = 0; Time.time = 0; quitting = quit = false; Errors = 0;
             Input.down.Clear();
@@ -183,6 +184,11 @@ namespace UnityEngine
             while (Networking.UnityWebRequest.pending > 0 && clock.ElapsedMilliseconds < 15000) System.Threading.Thread.Sleep(1);
             frame++;
             Time.time += Time.deltaTime;
+            foreach (var c in completions.Where(c => c.op.isDone).ToList())
+            {
+                completions.Remove(c);
+                try { c.call(c.op); } catch (Exception e) { Debug.LogException(e); }
+            }
             foreach (var mb in behaviours.ToList())
                 if (!mb.started && mb.awoken && !mb.destroyed && mb.isActiveAndEnabled) { mb.started = true; Send(mb, "Start"); }
             foreach (var mb in behaviours.ToList())
