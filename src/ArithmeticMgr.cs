@@ -36,9 +36,8 @@ public static class ArithmeticMgr
     }
     /// <summary>
     /// Advances year after an event. Main-line events with a branch range step by one. Otherwise,
-    /// if lastYear differs from year, lastYear is added rather than assigned: with year 3 and
-    /// lastYear 5 the result is 8. Off-line events move year only when their years field is
-    /// negative.
+    /// if lastYear differs from year, year takes lastYear: with year 3 and lastYear 5 the result
+    /// is 5. Off-line events move year only when their years field is negative.
     /// </summary>
     public static void YearChange(int lastYear,JsonData atLocalData)
     {
@@ -51,7 +50,7 @@ public static class ArithmeticMgr
             }
             if (lastYear != year)
             {
-                year += lastYear;
+                year = lastYear;
             }
             else
             {
@@ -82,6 +81,7 @@ public static class ArithmeticMgr
         {
             return;
         }
+        JsonData jumpData;
 
         if (JudButtonYear(atloaddata,playerChose) != null)
         {
@@ -108,10 +108,11 @@ public static class ArithmeticMgr
             buttonRander = false;
 
         }
-        else if (JudJumpYear(atloaddata) != null)
+        else if ((jumpData = JudJumpYear(atloaddata)) != null)
         {
-            atLoadYear = int.Parse(JudJumpYear(atloaddata)["years"].ToString());
-            atloaddata = JudJumpYear(atloaddata);
+            // The jump target is drawn once, so its year and its event stay together.
+            atLoadYear = int.Parse(jumpData["years"].ToString());
+            atloaddata = jumpData;
             EachUpdatePlayerMod(atloaddata);
             randerList.Enqueue(atloaddata);
 
@@ -132,9 +133,15 @@ public static class ArithmeticMgr
         else
         {
             atLoadYear = year;
-            // This pick can be null when nothing passes the filters, and the following lines would
-            // then throw.
-            atloaddata = ExclAllFather(data);
+            // When nothing passes the filters this year, nothing is queued and the year moves on,
+            // so the next call draws from the year after.
+            JsonData pick = ExclAllFather(data);
+            if (pick == null)
+            {
+                year++;
+                return;
+            }
+            atloaddata = pick;
             EachUpdatePlayerMod(atloaddata);
             randerList.Enqueue(atloaddata);
 
@@ -572,16 +579,15 @@ public static class ArithmeticMgr
             totalWeight += int.Parse(exclWei[i]["weight"].ToString());
         }
 
-        // The draw is inclusive of totalWeight. With weights 3 and 2, values 0..3 pick the first
-        // event and 4..5 pick the second, so the first one is slightly favored. An empty list
-        // gives a draw of 0 and returns null.
-        int randomNumber = Random.Range(0, totalWeight + 1);
+        // The draw is below totalWeight. With weights 3 and 2, values 0..2 pick the first event
+        // and 3..4 pick the second. An empty list gives a draw of 0 and returns null.
+        int randomNumber = Random.Range(0, totalWeight);
 
         int currentProbability = 0;
         foreach (var kvp in Wei) //键值对和兑奖
         {
             currentProbability += kvp.Value;
-            if (randomNumber <= currentProbability)
+            if (randomNumber < currentProbability)
             {
                 return kvp.Key;
             }

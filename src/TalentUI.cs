@@ -128,6 +128,12 @@ public class TalentUI : MonoBehaviour
     void OnDisable()
     {
         ClearUI();
+        // The fill stops with the page, so it adds nothing after the clean-up; the next opening
+        // fills the list anew.
+        if (_fill != null)
+        {
+            GameMgr.Instance.StopCoroutine(_fill);
+        }
 
         EventSystems.Stimulate -= AllTalentFunc;
         EventSystems.Stimulate -= GetTalentsCountCallback;
@@ -232,10 +238,13 @@ public class TalentUI : MonoBehaviour
         // takes effect at the end of the frame.
         if (_content.childCount > 0) return;
 
-        // Started on GameMgr rather than this object so the coroutine keeps running if this object
-        // is turned off.
-        GameMgr.Instance.StartCoroutine(InvekInitList());
+        // Started on GameMgr rather than this object; OnDisable stops it when this object is
+        // turned off.
+        _fill = InvekInitList();
+        GameMgr.Instance.StartCoroutine(_fill);
     }
+
+    private IEnumerator _fill;
 
     IEnumerator InvekInitList()
     {
@@ -274,7 +283,8 @@ public class TalentUI : MonoBehaviour
             }
         }
 
-        GameMgr.Instance.StartCoroutine(InvekInitList());
+        _fill = InvekInitList();
+        GameMgr.Instance.StartCoroutine(_fill);
     }
     void OnApplicationFocus(bool focus)
     {

@@ -8,6 +8,7 @@ using Coffee.UIEffects;
 public class WorkdPageUI : MonoBehaviour
 {
     public GameObject[] World;
+    private GameObject _world;
 
     private void OnEnable()
     {
@@ -16,17 +17,22 @@ public class WorkdPageUI : MonoBehaviour
 
     void CreateWorld()
     {
-        // WorldIndex 1 to 3 picks World[0..2]; any other value builds nothing.
+        // WorldIndex 1 to 3 picks World[0..2]; any other value builds nothing. The world built on
+        // an earlier visit goes first, so only the chosen one stands under the page.
+        if (_world != null)
+        {
+            Destroy(_world);
+        }
         switch (GameMgr.Instance.WorldIndex)
         {
             case 1:
-                Instantiate(World[0], transform);
+                _world = Instantiate(World[0], transform);
                 break;
             case 2:
-                Instantiate(World[1], transform);
+                _world = Instantiate(World[1], transform);
                 break;
             case 3:
-                Instantiate(World[2], transform);
+                _world = Instantiate(World[2], transform);
                 break;
         }   
     }

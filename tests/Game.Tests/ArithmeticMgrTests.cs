@@ -88,6 +88,14 @@ namespace Game.Tests
             Library(Event(1, "jump=10,11"), Event(10, "weight=0", pid: 1), Event(11, pid: 1));
             Assert.Equal(1, Next());
             Assert.Equal(11, Next());
+            for (int i = 0; i < 8; i++)
+            {
+                Library(Event(1, "jump=10,11"), Event(10, years: 30), Event(11, years: 40));
+                Next();
+                int target = Next();
+                Next();
+                Assert.Equal(target == 10 ? 30 : 40, PlayerMod.atYear);   // the life goes on in the drawn target's year
+            }
 
             Library(Event(1, "yes=是-20;no=否-21"), Event(20, pid: 1), Event(21, pid: 1));
             Next();
@@ -118,16 +126,26 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void YearChangeAddsTheEventsYearsWhenTheyDiffer()
+        public void YearChangeTakesTheEventsYearWhenItDiffers()
         {
             Library(Event(1, years: 4), Event(2, years: 6));
             var mainLine = JsonMapper.ToObject(JsonMapper.ToJson(Event(9, years: 5)));
             var offLine = JsonMapper.ToObject(JsonMapper.ToJson(Event(8, pid: 7, years: -3)));
             ArithmeticMgr.YearChange(0, mainLine);    // the same year: one on, to 1
-            ArithmeticMgr.YearChange(5, mainLine);    // another year is added: 1 + 5
+            ArithmeticMgr.YearChange(6, mainLine);    // another year is taken: 6
             Assert.Equal(2, Next());                  // year 6, then 7
             ArithmeticMgr.YearChange(-3, offLine);    // an off-line event moves only on negative years
             Assert.Equal(1, Next());                  // year 4
+        }
+
+        [Fact]
+        public void AYearWithoutADrawableEventQueuesNothingAndMovesOn()
+        {
+            Library(Event(1), Event(2, "weight=0", years: 1), Event(3, years: 2));
+            Assert.Equal(1, Next());
+            ArithmeticMgr.AlgStart();                 // year 1 has only a weight-0 event
+            Assert.Empty(ArithmeticMgr.randerList);
+            Assert.Equal(3, Next());
         }
 
         [Fact]

@@ -76,6 +76,11 @@ namespace Game.Tests
             GameMgr.Instance.WorldIndex = 2;
             backdrop.SetActive(true);
             Assert.Equal("XiuXian(Clone)", backdrop.transform.GetChild(0).name);
+            backdrop.SetActive(false);
+            GameMgr.Instance.WorldIndex = 1;
+            backdrop.SetActive(true);
+            game.Wait(0.1f);
+            Assert.Equal("Fantasy(Clone)", Assert.Single(backdrop.transform.Cast<Transform>()).name);   // the earlier world is gone
         }
 
         [Fact]
