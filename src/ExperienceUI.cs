@@ -512,7 +512,7 @@ public class ExperienceUI : MonoBehaviour
         progressBar.maxValue = upgradeProgressExp;
         progressBar.value = playerSaveData_m.useProgressExp;
         // The sprite depends only on whether exactly one reset is stored.
-        if (playerSaveData_m.resetUnmber != 1)
+        if (playerSaveData_m.resetUnmber == 1)
         {
             ResetBtnObj.GetComponent<Image>().sprite = haveTuImResBtn;
         }
@@ -643,7 +643,9 @@ public class ExperienceUI : MonoBehaviour
 
     private void RefreshAward()
     {
-        if (GameMgr.Instance.awardSwitch)
+        // The award nodes exist only in the older layout (see BindLoad), so the new fantasy scene
+        // sends no items.
+        if (GameMgr.Instance.awardSwitch && !GameMgr.Instance.IsNewFantasyWorldScene())
         {
             awardTime -= Time.deltaTime;
             // The remaining item count is read from GameMgr's save data, while taps decrement
@@ -708,9 +710,9 @@ public class ExperienceUI : MonoBehaviour
         }
         else
         {
-            // Level/(level+gAwardPro) is integer division. For example, level 4 and gAwardPro 6
-            // give 4/10 = 0, so awardMin is the full cost, 1000, and the result is 900 to 1099.
-            awardMin = upgradeProgressExp * (1 - playerSaveData_m.level / (playerSaveData_m.level + GameMgr.Instance.awardData.gAwardPro));
+            // Level/(level+gAwardPro) is a fraction. For example, level 4 and gAwardPro 6 give
+            // 1 - 4/10 = 0.6, so awardMin is 600 of a 1000 cost, and the result is 500 to 699.
+            awardMin = (int)(upgradeProgressExp * (1 - (float)playerSaveData_m.level / (playerSaveData_m.level + GameMgr.Instance.awardData.gAwardPro)));
             awardMax = awardMin;
             awardUpExp = Random.Range(awardMin - upgradeProgressExp / 10, awardMax + upgradeProgressExp / 10);
         }
@@ -778,7 +780,7 @@ public class ExperienceUI : MonoBehaviour
         {
             GameObject lingFlyClone = attPool.GetAtt();
             LoadBoomPos(awardClonePosObj);
-            lingFlyClone.transform.localPosition = startPos;
+            lingFlyClone.transform.localPosition = startBoomPos;
             ExperienceBezierObj ebo = lingFlyClone.GetComponent<ExperienceBezierObj>();
             ebo.starPos = startBoomPos;
             ebo.curvPos = curveBoomPos;

@@ -483,6 +483,13 @@ public class FriendsShipUIExcept : MonoBehaviour, IPointerClickHandler
     //切换角色的时候button传值
     void RoleButtonOnClick(FriendsModel whichModel,GameObject whichRoleObj,GameObject whichRoleAni)
     {
+        // ChangeRole runs on every switch and opening, so the listeners of the last run go first
+        // and each tap runs its handler once.
+        foreach (string button in new[] { "TalkGift/Button/TalkBtn", "TalkGift/Button/GiftBtn", "TalkGift/GiftScroll/Close",
+                     "LevelHeart/Progress/ProgressLevel1/Level5Heart", "LevelHeart/Progress/ProgressLevel2/Level15Heart", "LevelHeart/Progress/ProgressLevel3/Level20Heart" })
+        {
+            whichRoleObj.transform.Find(button).GetComponent<Button>().onClick.RemoveAllListeners();
+        }
         whichRoleObj.transform.Find("TalkGift/Button/TalkBtn").GetComponent<Button>().onClick.AddListener((() =>
         {
             // Resetting the timer restarts the 5-second auto-close in TalkContentClose.
@@ -873,7 +880,8 @@ public class FriendsShipUIExcept : MonoBehaviour, IPointerClickHandler
             // Example: have 8 of 10, gift 15, gives 23. That is one level up with 13 left over; if
             // the next level needs 12, that is another level up with 1 left over.
             while (friendsSaveData.friendsList[whichRole].localLevelHaveFavorability >=
-                   friendsSaveData.friendsList[whichRole].localLevelAllFavorability)
+                   friendsSaveData.friendsList[whichRole].localLevelAllFavorability
+                   && friendsSaveData.friendsList[whichRole].localLevel < 20)
             {
                 //如果这个已经获得的经验大于这个等级的经验可以进行升阶
                 howLevelOrNot += 1;
@@ -1248,7 +1256,7 @@ public class FriendsShipUIExcept : MonoBehaviour, IPointerClickHandler
 
                     break;
                 case 5:
-                    whichRoleAni.transform.Find("bailuozhu2").gameObject.GetComponent<SkeletonGraphic>().AnimationState.SetAnimation(0, "animation_3",true);
+                    whichRoleAni.transform.Find("bailuozhu2").gameObject.GetComponent<SkeletonGraphic>().AnimationState.SetAnimation(0, "animation_5",true);
 
                     break;
             }

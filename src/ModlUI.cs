@@ -79,8 +79,8 @@ public class ModlUI : MonoBehaviour
 
     private void OnEnable()
     {
-        // The Stimulate handler is removed only in OnDestroy, but the BGM handler is removed in
-        // OnDisable, so each handler's add and remove must stay paired with its own event.
+        // Both handlers are removed in OnDisable (the Stimulate one in OnDestroy too), so each
+        // opening adds them once and one ad result is handled once.
         EventSystems.Stimulate += new UnityEngine.Events.UnityAction<bool>(CllBlack);
         EventSystems.IsPlayBgm += IOSBgmCtrl;
     }
@@ -94,6 +94,7 @@ public class ModlUI : MonoBehaviour
     {
         ADMgr.Instance.cleanView();
         ADMgr.Instance.removeBannerAd();
+        EventSystems.Stimulate -= new UnityEngine.Events.UnityAction<bool>(CllBlack);
         EventSystems.IsPlayBgm -= IOSBgmCtrl;
     }
     #region 给组件寻找

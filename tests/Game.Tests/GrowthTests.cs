@@ -56,16 +56,21 @@ namespace Game.Tests
         [Fact]
         public void TheNewFantasyWorldsExperiencePageHasItsOwnLayout()
         {
-            var game = WithLingYuan(120, "NewFantasyWorld");
-            game.Tap("LoginPage/Strengthen");
-            game.Wait(0.1f);
-            game.Hold(Exp + "UnderButton/UpgradeExpBtn", 5);
-            game.Wait(0.1f);
-            Assert.Equal(1, GameMgr.Instance.playerSaveData.level);
-            Assert.Equal("灵元：" + GameMgr.Instance.playerSaveData.unExperience, game.Text(Exp + "UEbox/GameObject/Font/Text"));
-            game.Tap(Exp + "BodyAndAttribute/BodyImAndAni/Image/WisdomButton");
-            Assert.Equal("1", game.Text(Exp + "BodyAndAttribute/BodyImAndAni/Image/WisdomButton/Text"));
-            Assert.Equal(0, Engine.Errors);
+            using (new Server())
+            {
+                var game = WithLingYuan(120, "NewFantasyWorld");
+                GameMgr.Instance.playerSaveData.playEventNumber = 10;
+                game.Tap("LoginPage/Strengthen");
+                game.Wait(0.1f);
+                game.Hold(Exp + "UnderButton/UpgradeExpBtn", 5);
+                game.Wait(0.1f);
+                Assert.Equal(1, GameMgr.Instance.playerSaveData.level);
+                Assert.Equal("灵元：" + GameMgr.Instance.playerSaveData.unExperience, game.Text(Exp + "UEbox/GameObject/Font/Text"));
+                game.Tap(Exp + "BodyAndAttribute/BodyImAndAni/Image/WisdomButton");
+                Assert.Equal("1", game.Text(Exp + "BodyAndAttribute/BodyImAndAni/Image/WisdomButton/Text"));
+                Assert.Null(game.Find(Exp + "Award"));   // this layout has no award nodes: no items fly
+                Assert.Equal(0, Engine.Errors);
+            }
         }
 
         [Fact]
@@ -77,6 +82,7 @@ namespace Game.Tests
             game.Tap("LoginPage/Strengthen");
             game.Wait(0.1f);
             Assert.Equal(3, save.level);   // made consistent on opening
+            Assert.Equal("ResetBtn_have", game.Find(Exp + "UnderButton/ResetExperience").GetComponent<Image>().sprite.name);
             game.Tap(Exp + "UnderButton/ResetExperience");
             Assert.Equal(3, save.attribute);
             Assert.Equal(0, save.powerAtt + save.familyAtt);
@@ -84,6 +90,7 @@ namespace Game.Tests
             game.Wait(0.1f);
             Assert.Equal("重置次数：0/1", game.Text(Exp + "ProgressBarAndText/ResetText/Image/Text"));
             Assert.Equal("每天只有一次", game.Text(Exp + "ProgressBarAndText/ResetText/Text"));
+            Assert.Equal("ResetBtn_no", game.Find(Exp + "UnderButton/ResetExperience").GetComponent<Image>().sprite.name);
             game.Tap(Exp + "UnderButton/ResetExperience");   // none left: the rewarded video gives one
             game.Wait(1.2f);
             Assert.Equal(1, save.resetUnmber);
@@ -104,13 +111,19 @@ namespace Game.Tests
             using (new Server())
             {
                 var game = WithLingYuan(0);
-                GameMgr.Instance.playerSaveData.playEventNumber = 10;
+                var save = GameMgr.Instance.playerSaveData;
+                save.playEventNumber = 10;
+                save.level = save.attribute = 4;   // a level costs 90
                 game.Tap("LoginPage/Strengthen");
-                Assert.InRange(GameMgr.Instance.playerSaveData.localAwardNumber, 20, 29);
+                Assert.InRange(save.localAwardNumber, 20, 29);
+                typeof(ExperienceUI).GetField("whichAwardNumber", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .SetValue(game.Find("ExperiencePage").GetComponent<ExperienceUI>(), 100f);   // the next item is gold
                 game.Wait(3.2f);
                 Transform award = game.Find(Exp + "Award").transform;
                 GameObject item = award.Cast<Transform>().Select(t => t.gameObject).First(g => g.name.StartsWith("Award"));
+                Assert.Equal("AwardG(Clone)", item.name);
                 int label = int.Parse(item.transform.Find("Text").GetComponent<Text>().text);
+                Assert.InRange(label, 45, 62);   // 90 × 6/(4+6), ± a tenth of 90
                 Host.Player.Tap("GameRoot/Canvas/" + Exp + "Award/" + item.name);
                 Assert.Equal(label, GameMgr.Instance.playerSaveData.unExperience);
                 game.Wait(5);

@@ -243,6 +243,11 @@ namespace Game.Tests
             game.PlayToEnd();
             int score = ArithmeticMgr.getNumber;
             Assert.Equal(score + "点", Host.Player.Show("GameRoot/PopUp").Single(l => l.Contains("Bg/Content")).Split(": ")[1]);
+            var modal = Host.Player.Object("GameRoot/PopUp/Modal(Clone)").GetComponent<ModlUI>();
+            modal.CloseModal();   // closed and opened again, it still pays once
+            game.Wait(0.6f);
+            modal.OpenModal();
+            game.Wait(0.6f);
             Host.Player.Tap("GameRoot/PopUp/Modal(Clone)/Bg/" + button);
             Assert.False(Host.Player.Tap("GameRoot/PopUp/Modal(Clone)/Bg/LeftBtn"));   // taken once
             game.Wait(5);
