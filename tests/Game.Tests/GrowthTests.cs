@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 16 and 17: the experience page and the friendship page.</summary>
+    /// <summary>The experience page and the friendship page.</summary>
     public class GrowthTests
     {
         const string Exp = "ExperiencePage/";

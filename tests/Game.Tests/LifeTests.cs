@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 7 to 15: from the world choice through a life to its ending, save and resume.</summary>
+    /// <summary>From the world choice through a life to its ending, save and resume.</summary>
     public class LifeTests
     {
         const string Worlds = "LoginPage/ChoseWorldBg/ChoseWorld/";

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 3, 5, 6, 18 and 19: the real-name check, the main menu, activation, quitting, system information.</summary>
+    /// <summary>The real-name check, the main menu, activation, quitting, system information.</summary>
     public class MenuTests
     {
         const string Panel = "AdvicePage/RealName/bg/";

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 1, 2 and 4: the scene boots, the privacy start, the loading page.</summary>
+    /// <summary>The scene boots, the privacy start, the loading page.</summary>
     public class StartTests
     {
         [Theory]
