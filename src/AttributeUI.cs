@@ -80,9 +80,9 @@ public class AttributeUI : MonoBehaviour
     [SerializeField]
     public GameObject BtnClass;
 
-    private GameObject _teMp;
+    private GameObject _temp;
 
-    private Transform _contEnt;
+    private Transform _content;
 
     public GameObject _cutToUi;
 
@@ -91,7 +91,7 @@ public class AttributeUI : MonoBehaviour
     private TalentObjData _talentData;
     private void Awake()
     {
-        _contEnt = transform.Find("Mask/TalentList/Viewport/Content");
+        _content = transform.Find("Mask/TalentList/Viewport/Content");
     }
     void Start()
     {
@@ -384,9 +384,9 @@ public class AttributeUI : MonoBehaviour
         transform.parent.parent.Find("Audio/BackOrTanleAudio").GetComponent<AudioSource>().Play();
         GameMgr.Instance._gameStates= Utility.GameStates.Talent;
         // Destroy takes effect at frame end, so childCount stays fixed while this loop runs.
-        for (int i = 0; i < _contEnt.childCount; i++)
+        for (int i = 0; i < _content.childCount; i++)
         {
-            Destroy(_contEnt.GetChild(i).gameObject);
+            Destroy(_content.GetChild(i).gameObject);
         }
         TalentList.tempList.Clear();
         TalentList.lockedTalentList.Clear();
@@ -466,11 +466,11 @@ public class AttributeUI : MonoBehaviour
         }
         talentUI.ClearUI();
         //清除奖惩天赋
-        if (_contEnt != null && _contEnt.childCount != 0)
+        if (_content != null && _content.childCount != 0)
         {
-            for (int i = 0; i < _contEnt.childCount; i++)
+            for (int i = 0; i < _content.childCount; i++)
             {
-                Destroy(_contEnt.GetChild(i).gameObject);
+                Destroy(_content.GetChild(i).gameObject);
             }
         }
         //清除锁定天赋
@@ -503,9 +503,9 @@ public class AttributeUI : MonoBehaviour
         yield return new WaitForSeconds(0.1f);
         for (int i = 0; i < TalentList.tempList.Count; i++)
         {
-            _teMp = Instantiate(BtnClass, _contEnt);
-            _teMp.AddComponent<TalentScripts>();
-            _talentData = _teMp.AddComponent<TalentObjData>();
+            _temp = Instantiate(BtnClass, _content);
+            _temp.AddComponent<TalentScripts>();
+            _talentData = _temp.AddComponent<TalentObjData>();
             _talentData._rarity = TalentList.tempList[i]._rarity;
             _talentData._lable = TalentList.tempList[i]._lable;
             _talentData._isClick = false;
@@ -519,9 +519,9 @@ public class AttributeUI : MonoBehaviour
         yield return new WaitForSeconds(0.1f);
         for (int i = 0; i < TalentList.talentList.Count; i++)
         {
-            _teMp = Instantiate(BtnClass, _contEnt);
-            _teMp.AddComponent<TalentScripts>();
-            _talentData = _teMp.AddComponent<TalentObjData>();
+            _temp = Instantiate(BtnClass, _content);
+            _temp.AddComponent<TalentScripts>();
+            _talentData = _temp.AddComponent<TalentObjData>();
             // weight is shown as rarity, and the label reads name（content）.
             _talentData._rarity = TalentList.talentList[i].weight;
             _talentData._lable = $"{TalentList.talentList[i].name}（{TalentList.talentList[i].content}）";

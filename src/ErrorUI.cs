@@ -10,8 +10,8 @@ public class ErrorUI : MonoBehaviour
     {
         _title = transform.Find("Title").GetComponent<Text>();
         _content = transform.Find("Content").GetComponent<Text>();
-        var _button = transform.Find("Button").GetComponent<Button>();
-        _button.onClick.AddListener(OnClick);
+        var button = transform.Find("Button").GetComponent<Button>();
+        button.onClick.AddListener(OnClick);
     }
 
     private void OnClick()
@@ -29,13 +29,13 @@ public class ErrorUI : MonoBehaviour
     {
         _title.text = title;
         _content.text = content;
-        var _button1 = transform.Find("Button").GetComponent<Button>();
+        var button = transform.Find("Button").GetComponent<Button>();
         // Added on top of the Awake listener while the dialog is a quit dialog; taken off first, so it
         // is there once and only then.
-        _button1.onClick.RemoveListener(QuitApp);
+        button.onClick.RemoveListener(QuitApp);
         if (IsQuit)
         {
-            _button1.onClick.AddListener(QuitApp);
+            button.onClick.AddListener(QuitApp);
         }
     }
 

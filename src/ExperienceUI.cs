@@ -86,7 +86,7 @@ public class ExperienceUI : MonoBehaviour
     {
         // The subscription is paired with the removal in OnDisable, so a hidden page does not
         // receive ad callbacks.
-        EventSystems.Stimulate += stimulateCllBlck;
+        EventSystems.Stimulate += stimulateCallBack;
         if (GameMgr.Instance.IsNewFantasyWorldScene())
         {
             GameMgr.Instance.ShowBanner = false;
@@ -143,7 +143,7 @@ public class ExperienceUI : MonoBehaviour
         // 存储玩家信息
         LocalDataMgr.Instance.SavePlayerData(playerSaveData_m);
         // 移除回调方法
-        EventSystems.Stimulate -= stimulateCllBlck;
+        EventSystems.Stimulate -= stimulateCallBack;
     }
 
     /// <summary>
@@ -346,7 +346,7 @@ public class ExperienceUI : MonoBehaviour
             Debug.Log("播放激励广告");
             ADMgr.Instance.showVideo();
             // This reads isOk right after the request. The reset that is actually granted arrives
-            // through stimulateCllBlck.
+            // through stimulateCallBack.
             if (ADMgr.Instance.isOk)
             {
                 playerSaveData_m.resetUnmber = 0;
@@ -370,7 +370,7 @@ public class ExperienceUI : MonoBehaviour
     /// <summary>
     /// 看完激励视频回调
     /// </summary>
-    private void stimulateCllBlck(bool isOk)
+    private void stimulateCallBack(bool isOk)
     {
         Debug.Log("回调value：" + isOk.ToString());
         if (isOk)

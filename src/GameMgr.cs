@@ -452,14 +452,14 @@ public class GameMgr : MonoBehaviour
 
     public void LoadNextData()
     {
-        double rePeat;
+        double unixTime;
         string decompress;//解压
         // This relies on ChangeWorld having already set WORLDPATH and WORLDPLAYDATA for the same
         // world.
         if (Instance.HttpError)
         {
             //如果请求出错，则读取本地对应的加载的世界文件
-            LocalDataMgr.Instance.ReadStreamingAssetsData(Instance.WORLDPATH, out rePeat, out decompress);
+            LocalDataMgr.Instance.ReadStreamingAssetsData(Instance.WORLDPATH, out unixTime, out decompress);
             // When the request failed, the world file named by WORLDPATH is read from streaming
             // assets instead of the downloaded data.
             ThreadAgl.StartThrAgl(decompress);
@@ -709,9 +709,9 @@ public class LoadReadTalent : MonoBehaviour
         arrayTalentData = new List<string[]>();
         //读取此文件，拿到数据，给homeprese
         string path = "XiuxianTalent.csv";
-        double rePeat;
+        double unixTime;
         string decompress; //解压
-        LocalDataMgr.Instance.ReadStreamingAssetsData(path, out rePeat, out decompress);
+        LocalDataMgr.Instance.ReadStreamingAssetsData(path, out unixTime, out decompress);
         // Every row must have at least five comma-separated fields with integers in columns 0, 2
         // and 3. int.Parse throws on any other row, including an empty one after a final newline.
         string[] rowArray = decompress.Split('\n');

@@ -14,7 +14,7 @@ public class LoginUI : MonoBehaviour
 
     //其他
     private GameObject _closeBgAudio;//关闭bgm按钮
-    private GameObject _opennBgAudio;//开启bgm按钮
+    private GameObject _openBgAudio;//开启bgm按钮
     private GameObject _button;//进入按钮
     private GameObject _strengthen;//强化按钮
     private GameObject _friendShip;//模式按钮
@@ -27,7 +27,7 @@ public class LoginUI : MonoBehaviour
     private GameObject _AgeAppropriateTips;//12+提示页
     private GameObject _AgeTips;//不在实名认证时间提示
     private GameObject _moreGame;//更多游戏
-    private GameObject _cinstell;//反馈
+    private GameObject _submission;//反馈
    private Button GiftBtn;
     private GameObject GiftCodePage;
 
@@ -69,7 +69,7 @@ public class LoginUI : MonoBehaviour
         // activation-code prefab is instantiated under this panel.
         if (GameMgr.Instance.isTestPackage)
         {
-            DetectActivatio();
+            DetectActivation();
         }
         JudgeHoliday.AddHolidayDic();
 
@@ -164,9 +164,9 @@ public class LoginUI : MonoBehaviour
         _priBtn = this.transform.Find("TextBox/Ctrl/PriBtn").GetComponent<Button>();
         _priBtn.onClick.AddListener(OpenAgr);
         _ageBtn = this.transform.Find("12+").GetComponent<Button>();
-        _ageBtn.onClick.AddListener(OnpenAgeAppropriate);
+        _ageBtn.onClick.AddListener(OpenAgeAppropriate);
         _closeBgAudio = this.transform.Find("CloseAudio").gameObject;
-        _opennBgAudio = this.transform.Find("OpenAudio").gameObject;
+        _openBgAudio = this.transform.Find("OpenAudio").gameObject;
         _other = this.transform.Find("OtherTapYinsi").gameObject;
         _otherY = this.transform.Find("OtherTapYonghu").gameObject;
 
@@ -201,7 +201,7 @@ public class LoginUI : MonoBehaviour
         });
        
 
-        _cinstell = this.transform.Find("Submission").gameObject;
+        _submission = this.transform.Find("Submission").gameObject;
         qq = this.transform.Find("TextBox/qq");
         publish_dy = Resources.Load<TextAsset>("publish_dy");
         publish_all = Resources.Load<TextAsset>("publish_all");
@@ -228,7 +228,7 @@ public class LoginUI : MonoBehaviour
         _otherY.SetActive(true);
     }
 
-    private void OnpenAgeAppropriate()
+    private void OpenAgeAppropriate()
     {
         GameMgr.Instance.ByChipingLerp();
         _AgeAppropriateTips.SetActive(true);
@@ -246,7 +246,7 @@ public class LoginUI : MonoBehaviour
         return PlayerPrefs.GetInt("isRealName");
     }
 
-    private void DetectActivatio()
+    private void DetectActivation()
     {
         string timeStamps = Utility.GetTimeStamps();
         ActivationHttpRequesData httpData = new ActivationHttpRequesData();
@@ -350,19 +350,19 @@ public class LoginUI : MonoBehaviour
                 friendShip.SetActive(true);
             });
         });
-        _cinstell.GetComponent<Button>().onClick.AddListener(() =>
+        _submission.GetComponent<Button>().onClick.AddListener(() =>
         {
             Application.OpenURL(_qqUrl);
         });
 
         
         ChangeFriendsShipBtnGold();
-        _opennBgAudio.GetComponent<Image>().DOFade(1f, 1.5f).OnComplete(() =>
+        _openBgAudio.GetComponent<Image>().DOFade(1f, 1.5f).OnComplete(() =>
         {
-            _opennBgAudio.GetComponent<Button>().onClick.AddListener(() =>
+            _openBgAudio.GetComponent<Button>().onClick.AddListener(() =>
             {
                 _closeBgAudio.gameObject.SetActive(true);
-                _opennBgAudio.SetActive(false);
+                _openBgAudio.SetActive(false);
                 transform.parent.GetComponent<AudioSource>().mute = true;
                 for (int i = 0; i < transform.parent.parent.Find("Audio").childCount; i++)
                 {
@@ -373,7 +373,7 @@ public class LoginUI : MonoBehaviour
         _closeBgAudio.GetComponent<Button>().onClick.AddListener(() =>
         {
             _closeBgAudio.SetActive(false);
-            _opennBgAudio.gameObject.SetActive(true);
+            _openBgAudio.gameObject.SetActive(true);
             for (int i = 0; i < transform.parent.parent.Find("Audio").childCount; i++)
             {
                 transform.parent.parent.Find("Audio").GetChild(i).GetComponent<AudioSource>().mute = false;

@@ -81,20 +81,20 @@ public class ModlUI : MonoBehaviour
     {
         // Both handlers are removed in OnDisable (the Stimulate one in OnDestroy too), so each
         // opening adds them once and one ad result is handled once.
-        EventSystems.Stimulate += new UnityEngine.Events.UnityAction<bool>(CllBlack);
+        EventSystems.Stimulate += new UnityEngine.Events.UnityAction<bool>(CallBack);
         EventSystems.IsPlayBgm += IOSBgmCtrl;
     }
 
     private void OnDestroy()
     {
-        EventSystems.Stimulate -= new UnityEngine.Events.UnityAction<bool>(CllBlack);
+        EventSystems.Stimulate -= new UnityEngine.Events.UnityAction<bool>(CallBack);
     }
 
     private void OnDisable()
     {
         ADMgr.Instance.cleanView();
         ADMgr.Instance.removeBannerAd();
-        EventSystems.Stimulate -= new UnityEngine.Events.UnityAction<bool>(CllBlack);
+        EventSystems.Stimulate -= new UnityEngine.Events.UnityAction<bool>(CallBack);
         EventSystems.IsPlayBgm -= IOSBgmCtrl;
     }
     #region 给组件寻找
@@ -227,7 +227,7 @@ public class ModlUI : MonoBehaviour
     /// Grants the reward after the ad. Success saves three times the base amount, and failure still
     /// saves the base amount. Both only raise flags, so the animation runs in Update.
     /// </summary>
-    private void CllBlack(bool isOk)
+    private void CallBack(bool isOk)
     {
         //拿到奖励之后的执行
         if (isOk)

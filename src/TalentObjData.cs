@@ -19,8 +19,8 @@ public class TalentObjData : MonoBehaviour
     private bool IsOn;
     public bool _isOn { get => IsOn; set => IsOn = value; }
 
-    private bool IsClcik;
-    public bool _isClick { get => IsClcik; set => IsClcik = value; }
+    private bool IsClick;
+    public bool _isClick { get => IsClick; set => IsClick = value; }
 
     private bool IsLock;
     public bool _isLock { get => IsLock; set => IsLock = value; }
@@ -48,7 +48,7 @@ public class TalentObjData : MonoBehaviour
     {
         // Look is rebuilt every frame rather than on change, so any field set from outside shows
         // up on the next frame without a refresh call.
-        if (!IsClcik)
+        if (!IsClick)
         {
             // The two scene layouts put the Button component on different objects, matching the
             // paths found in FindObj.
