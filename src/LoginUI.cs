@@ -430,11 +430,11 @@ public class LoginUI : MonoBehaviour
 
     private void PostQQUrl()
     {
-        QQDate httpData = new QQDate();
+        QQData httpData = new QQData();
         httpData.deviceId = SystemInfo.deviceUniqueIdentifier;
         httpData.time = Utility.GetTimeStamps();
         httpData.sign = Utility.UserMd5Post(httpData.time);
-        HttpRequest.Instance.HttpPost<QQDate>(Utility.QQURL, httpData, "POST", (isOk, res) =>
+        HttpRequest.Instance.HttpPost<QQData>(Utility.QQURL, httpData, "POST", (isOk, res) =>
         {
             if (isOk)
             {
@@ -479,7 +479,7 @@ public class LoginUI : MonoBehaviour
 /// Request body for the feedback URL: the device id, a timestamp, and the sign produced by
 /// Utility.UserMd5Post from that timestamp.
 /// </summary>
-class QQDate
+class QQData
 {
     public string deviceId { get; set; }
 
