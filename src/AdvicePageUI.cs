@@ -375,8 +375,7 @@ public class AdvicePageUI : MonoBehaviour
                     }
                     else
                     {
-                        string s = json["msg"].ToString();
-                        StartCoroutine(TipsCtrl(s, false));
+                        StartCoroutine(TipsCtrl(json["msg"].ToString(), false));
                     }
                     break;
             }

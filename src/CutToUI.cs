@@ -81,26 +81,26 @@ public class CutToUI : MonoBehaviour
     {
         // Assumes child 0 is the prefab instantiated above and that it has an Animator with an
         // "IsOpen" bool.
-        transform.gameObject.transform.GetChild(0).GetComponent<Animator>().SetBool("IsOpen", true);
+        transform.GetChild(0).GetComponent<Animator>().SetBool("IsOpen", true);
         // If this runs before OpenLoadIcon, watch is still null and the icon is left in place.
         Destroy(watch);
     }
 
     void OpenFantasyFunc()
     {
-        transform.gameObject.transform.GetChild(0).GetComponent<Animator>().SetBool("IsOpen", true);
+        transform.GetChild(0).GetComponent<Animator>().SetBool("IsOpen", true);
         Destroy(watch);
     }
 
     void OpenCityFunc()
     {
-        transform.gameObject.transform.GetChild(0).GetComponent<Animator>().SetBool("IsOpen", true);
+        transform.GetChild(0).GetComponent<Animator>().SetBool("IsOpen", true);
         Destroy(watch);
     }
 
     void OpenLoadIcon()
     {
-        watch = Instantiate(GameMgr.Instance.Stopwatch, transform.gameObject.transform.GetChild(0).transform);
+        watch = Instantiate(GameMgr.Instance.Stopwatch, transform.GetChild(0));
     }
 
     void OfffCutToFunc()

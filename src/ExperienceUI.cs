@@ -633,7 +633,7 @@ public class ExperienceUI : MonoBehaviour
     private void MovePoPo()
     {
         // The loops never end. Only the three stored tweens can be killed later.
-        powerObj.transform.DOLocalMove(new Vector3(-260, 140, 0), 1.4f).SetLoops(-1, LoopType.Yoyo).SetLoops(-1, LoopType.Yoyo);
+        powerObj.transform.DOLocalMove(new Vector3(-260, 140, 0), 1.4f).SetLoops(-1, LoopType.Yoyo);
         wisdomTween = wisdomObj.transform.DOLocalMove(new Vector3(-125, 340, 0), 1.6f).SetLoops(-1, LoopType.Yoyo);
         physiqueTween = physiqueObj.transform.DOLocalMove(new Vector3(125, 300, 0), 1.2f).SetLoops(-1, LoopType.Yoyo);
         familyTween = familyObj.transform.DOLocalMove(new Vector3(260, 120, 0), 1.3f).SetLoops(-1, LoopType.Yoyo);

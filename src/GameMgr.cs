@@ -149,11 +149,7 @@ public class GameMgr : MonoBehaviour
         }
         _gameSystem = new GameSystem();
         _quitText = transform.Find("Canvas/QuitText").gameObject;
-        _pos = _quitText.gameObject.transform.localPosition;
-
-
-        _quitText = transform.Find("Canvas/QuitText").gameObject;
-        _pos = _quitText.gameObject.transform.localPosition;
+        _pos = _quitText.transform.localPosition;
 
         // _errorUI has to be fetched here, before anything calls OpenErrorUI.
         _errorUI = _errorObj.GetComponent<ErrorUI>();
@@ -564,7 +560,7 @@ public static class JudgeHoliday
     public static void AddHolidayDic()
     {
         var nowYear = DateTime.Now.Year.ToString();
-        string url = string.Format($"http://timor.tech/api/holiday/year/{nowYear}");
+        string url = $"http://timor.tech/api/holiday/year/{nowYear}";
         HttpRequest.Instance.StartGet(url, null, "GET", (isOk, res) =>
         {
             if (isOk)

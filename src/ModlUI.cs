@@ -81,20 +81,20 @@ public class ModlUI : MonoBehaviour
     {
         // Both handlers are removed in OnDisable (the Stimulate one in OnDestroy too), so each
         // opening adds them once and one ad result is handled once.
-        EventSystems.Stimulate += new UnityEngine.Events.UnityAction<bool>(CallBack);
+        EventSystems.Stimulate += CallBack;
         EventSystems.IsPlayBgm += IOSBgmCtrl;
     }
 
     private void OnDestroy()
     {
-        EventSystems.Stimulate -= new UnityEngine.Events.UnityAction<bool>(CallBack);
+        EventSystems.Stimulate -= CallBack;
     }
 
     private void OnDisable()
     {
         ADMgr.Instance.cleanView();
         ADMgr.Instance.removeBannerAd();
-        EventSystems.Stimulate -= new UnityEngine.Events.UnityAction<bool>(CallBack);
+        EventSystems.Stimulate -= CallBack;
         EventSystems.IsPlayBgm -= IOSBgmCtrl;
     }
     #region 给组件寻找
@@ -365,14 +365,14 @@ public class ModlUI : MonoBehaviour
             //这一帧结果
             result += delt;
             //数字文本赋值
-            _contentComponent.GetComponent<Text>().text = string.Format("{0}点", result.ToString() + "");
+            _contentComponent.GetComponent<Text>().text = string.Format("{0}点", result);
 
             yield return new WaitForSeconds(0.1f);
         }
 
         //补上最后文字
         result = end;
-        _contentComponent.GetComponent<Text>().text = string.Format("{0}点", result.ToString() + "");
+        _contentComponent.GetComponent<Text>().text = string.Format("{0}点", result);
 
         //停止协程
         StopCoroutine(JumpNumber(start, end, jump));

@@ -121,7 +121,7 @@ public class MsgClassBtnCtrl : MonoBehaviour
         HttpDataLike httpdata = new HttpDataLike();
         httpdata.id = _id;
         // The world type is the millions part of WORLDID, so 2003001 gives 2.
-        httpdata.wordtype = (int)(GameMgr.Instance.WORLDID / 1000000);
+        httpdata.wordtype = GameMgr.Instance.WORLDID / 1000000;
         httpdata.deviceId = SystemInfo.deviceUniqueIdentifier;
         httpdata.liketype = _liketype;
         httpdata.sign = Utility.UserMd5Post(Utility.GetTimeStamps(), false);

@@ -311,7 +311,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
         GameMgr.Instance.HuManLose.SetActive(false);
         if (GameMgr.Instance.IsNewFantasyWorldScene())
         {
-            GameObject _overGameObj = GameObject.Instantiate(_overGame_F, transform);
+            GameObject.Instantiate(_overGame_F, transform);
         }
         else
         {
@@ -617,8 +617,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
             }
             //改写数据
             _msgClass_content.text = data["content"].ToString();
-            GameObject obj = _msgClass;
-            MsgClassBtnCtrl mMsgClassBtnCtrl = GameObject.Instantiate(obj, _scrollContent.transform).GetComponent<MsgClassBtnCtrl>();
+            MsgClassBtnCtrl mMsgClassBtnCtrl = GameObject.Instantiate(_msgClass, _scrollContent.transform).GetComponent<MsgClassBtnCtrl>();
             if (data["author"].ToString() != "")
             {
                 mMsgClassBtnCtrl._id = int.Parse(data["id"].ToString());
@@ -659,9 +658,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
             _msgClass_btn_yes_text.text = yes_Text[0];
             _msgClass_btn_no_text.text = no_Text[0];
 
-            GameObject obj = _msgClass_btn;
-
-            GameObject _newObj = GameObject.Instantiate(obj, _scrollContent.transform);
+            GameObject _newObj = GameObject.Instantiate(_msgClass_btn, _scrollContent.transform);
 
             MsgClassBtnCtrl mMsgClassBtnCtrl = _newObj.GetComponent<MsgClassBtnCtrl>();
             if (data["author"].ToString() != "")
