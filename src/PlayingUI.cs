@@ -623,9 +623,6 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
                 mMsgClassBtnCtrl._id = int.Parse(data["id"].ToString());
                 mMsgClassBtnCtrl._has.gameObject.SetActive(true);
                 mMsgClassBtnCtrl._authorText.text = string.Format("来自制作者：{0}", data["author"].ToString());
-                // The scroll content can exceed 20 children by its nature, so the trim here keeps
-                // the list bounded: each call destroys the oldest 10 children once the count
-                // passes 20, after a 0.1 second delay.
                 mMsgClassBtnCtrl._disLikeNum.text = data["dislike"].ToString();
                 mMsgClassBtnCtrl._likeNum.text = data["like"].ToString();
             }
